@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[System.Serializable]
+public class DifficultyLevel {
+    public GameConfig config;
+    public int jumpsNeeded;
+}

@@ -1,0 +1,111 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Facebook.Unity;
+
+[RequireComponent(typeof(Image))]
+public class FacebookImage : MonoBehaviour
+{
+	private Image image;
+
+	public string userId;
+	public string pictureLink;
+
+	static Dictionary<string, Texture2D> textureCache = new Dictionary<string, Texture2D>();
+
+	static Dictionary<string, bool> isDownloading = new Dictionary<string, bool>();
+
+	private Texture2D tex;
+
+	public static FacebookClient fbClient;
+
+	private bool startC;
+
+	private void Start ()
+	{
+		startC = false;
+	}
+
+	public void LoginSuccesfull(string token, string id)
+	{
+		userId = id;
+
+		if (gameObject.activeInHierarchy) {
+		}
+	}
+
+	private void Update ()
+	{
+		if(startC)
+		{
+			FB.API ( userId + "?fields=picture", HttpMethod.GET, delegate (IGraphResult resultCallback)
+				{
+					if(resultCallback.Error == null)
+					{
+						pictureLink = ((((resultCallback.ResultDictionary["picture"]) as Dictionary<string, object>)["data"]) as Dictionary<string, object>)["url"] as string;
+
+						StartCoroutine(GetPictureAsync());
+					}
+				});
+
+			startC = false;
+		}
+
+		if (isDownloading.ContainsKey (userId) && !isDownloading [userId]) {
+			if (image.sprite == null) {
+				tex = textureCache [userId];
+
+				image.sprite = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (tex.width / 2, tex.height / 2));
+			}
+		}
+	}
+
+	public void OnEnable()
+	{
+		if (fbClient == null) {
+			fbClient = FindObjectOfType<FacebookClient> ();
+		}
+
+		fbClient.LoginHandler += LoginSuccesfull;
+
+		image = GetComponent <Image> ();
+
+		if(userId != string.Empty)
+			GetPicture ();
+	}
+
+	public void GetPicture()
+	{
+		if (textureCache.ContainsKey (userId)) {
+			tex = textureCache [userId];
+
+			if(tex == null){
+				isDownloading [userId] = true;
+			}
+
+		} else {
+			textureCache [userId] = null;
+
+			isDownloading [userId] = true;
+
+			if (userId == null || !FB.IsLoggedIn) {
+				return;
+			}
+
+			startC = true;
+		}
+	}
+
+	IEnumerator GetPictureAsync()
+	{
+		WWW www = new WWW(pictureLink);
+		yield return www;
+
+		tex = new Texture2D(50, 50);
+		www.LoadImageIntoTexture(tex);
+
+		textureCache[userId] = tex;
+		isDownloading[userId] = false;
+	}
+}

@@ -1,0 +1,195 @@
+using System.Collections.Generic;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LeaderboardController : MonoBehaviour
+{
+    public GameObject scoreElementPrefab;
+    GameObject allTimeContent;
+    GameObject dailyContent;
+
+    bool onlyFriends = false;
+
+    bool loadingAllTimeImages = false;
+    List<int> loadingAllTimeIndexes;
+
+    bool loadingDailyImages = false;
+    List<int> loadingDailyIndexes;
+
+    const int maxElements = 100;
+    List<GameObject> allTimeElements;
+    List<GameObject> dailyElements;
+
+    List<PlayerData> allTimePlayers;
+    List<PlayerData> dailyPlayers;
+
+	List<string> friendsList;
+	private GameObject fbButton;
+
+    private GlobalManager globalManager;
+    public GameObject ownElementDaily;
+    public GameObject ownElementAllTime;
+
+    private bool isInTopDaily = false;
+    private bool isInTopAllTime = false;
+
+    public void CheckFbConnection()
+    {
+        if(FB.IsLoggedIn)
+            fbButton.SetActive(false);
+    }
+
+    public void OnVisible()
+    {
+        this.transform.Find("pop_up/pop_up/base_3/tabs/tab_left").GetComponent<Toggle>().isOn = true;
+        onlyFriends = this.transform.Find("pop_up/pop_up/base_3/friends_only_panel/Toggle").GetComponent<Toggle>().isOn;
+
+        CheckFbConnection();
+        BuildAllTimeLeaderboard();
+        BuildDailyLeaderboard();
+    }
+
+    public void OnFriendsValueChanged(bool val)
+    {
+        onlyFriends = this.transform.Find("pop_up/pop_up/base_3/friends_only_panel/Toggle").GetComponent<Toggle>().isOn;
+        PopualateLeaderboard(allTimePlayers, ref allTimePlayers, allTimeElements, allTimeContent, ref loadingAllTimeImages, ref loadingAllTimeIndexes, false);
+        PopualateLeaderboard(dailyPlayers, ref dailyPlayers, dailyElements, dailyContent, ref loadingDailyImages, ref loadingDailyIndexes, false);
+    }
+
+    public void Init()
+    {
+        globalManager = GlobalManager.Instance;
+
+        fbButton = transform.Find("pop_up/pop_up/base_3/btn_facebook").gameObject;
+
+        GetComponent<Menu>().OnVisibleHandler += OnVisible;
+
+        //Get the content and setup the elements
+        allTimeContent = this.transform.Find("pop_up/pop_up/base_3/Scroll View_all_time/Viewport/Content").gameObject;
+
+        //Setup the elements
+        allTimeElements = new List<GameObject>();
+
+        GameObject element = Instantiate(scoreElementPrefab, allTimeContent.transform);
+        Vector3 pos = element.transform.GetComponent<RectTransform>().localPosition;
+
+        for (int i = 0; i < maxElements; ++i)
+        {
+            pos = element.transform.GetComponent<RectTransform>().localPosition;
+            pos.y -= i * element.GetComponent<RectTransform>().rect.height*element.transform.localScale.y;
+            element.transform.GetComponent<RectTransform>().localPosition = pos;
+
+            allTimeElements.Add(element);
+            element.SetActive(false);
+
+            if (i < 99)
+                element = Instantiate(scoreElementPrefab, allTimeContent.transform);
+        }
+        allTimeContent.GetComponent<RectTransform>().sizeDelta = new Vector3(allTimeContent.GetComponent<RectTransform>().sizeDelta.x, (100) * element.GetComponent<RectTransform>().rect.height * element.transform.localScale.y);
+
+
+        //Get the content and setup the elements
+        dailyContent = this.transform.Find("pop_up/pop_up/base_3/Scroll View/Viewport/Content").gameObject;
+
+        //Setup the elements
+        dailyElements = new List<GameObject>();
+
+        element = Instantiate(scoreElementPrefab, dailyContent.transform);
+        pos = element.transform.GetComponent<RectTransform>().localPosition;
+
+        for (int i = 0; i < maxElements; ++i)
+        {
+            pos = element.transform.GetComponent<RectTransform>().localPosition;
+            pos.y -= i * element.GetComponent<RectTransform>().rect.height * element.transform.localScale.y;
+            element.transform.GetComponent<RectTransform>().localPosition = pos;
+
+            dailyElements.Add(element);
+            element.SetActive(false);
+
+            if (i < 99)
+                element = Instantiate(scoreElementPrefab, dailyContent.transform);
+        }
+        dailyContent.GetComponent<RectTransform>().sizeDelta = new Vector3(dailyContent.GetComponent<RectTransform>().sizeDelta.x, (100) * element.GetComponent<RectTransform>().rect.height * element.transform.localScale.y);
+    }
+
+    void Awake()
+    {
+    }
+
+
+    void Start()
+    {
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        if (loadingAllTimeImages)
+        {
+            loadingAllTimeIndexes.ForEach(i =>
+            {
+                if (allTimePlayers[i].isPicAvailable)
+                {
+                    allTimePlayers[i].element.transform.Find("Image").GetComponent<Image>().sprite = Sprite.Create(allTimePlayers[i].tex, new Rect(0, 0, allTimePlayers[i].tex.height, allTimePlayers[i].tex.width), Vector2.zero);
+                    allTimePlayers[i].element.transform.Find("name").GetComponent<Text>().text = allTimePlayers[i].username;
+
+                }
+            });
+
+            loadingAllTimeIndexes.RemoveAll(i => allTimePlayers[i].isPicAvailable == true);
+            if (loadingAllTimeIndexes.Count == 0)
+                loadingAllTimeImages = false;
+        }
+
+        if (loadingDailyImages)
+        {
+            loadingDailyIndexes.ForEach(i =>
+            {
+                if (dailyPlayers[i].isPicAvailable)
+                {
+                    dailyPlayers[i].element.transform.Find("Image").GetComponent<Image>().sprite = Sprite.Create(dailyPlayers[i].tex, new Rect(0, 0, dailyPlayers[i].tex.height, dailyPlayers[i].tex.width), Vector2.zero);
+                    dailyPlayers[i].element.transform.Find("name").GetComponent<Text>().text = dailyPlayers[i].username;
+
+                }
+            });
+
+            loadingDailyIndexes.RemoveAll(i => dailyPlayers[i].isPicAvailable == true);
+            if (loadingDailyIndexes.Count == 0)
+                loadingDailyImages = false;
+        }
+    }
+
+
+    void Clear()
+    {
+    }
+
+    public void OnFriendsListAvailable(List<string> fList)
+    {
+        friendsList = fList;
+        friendsList.Add(AccessToken.CurrentAccessToken.UserId);
+    }
+
+    void BuildAllTimeLeaderboard()
+    {
+    }
+
+    void BuildDailyLeaderboard()
+    {
+    }
+
+    public void PopualateLeaderboard(List<PlayerData> players, ref List<PlayerData> dataContainer, List<GameObject> elements, GameObject content, ref bool indexBool, ref List<int> indexList, bool fetchData = true)
+    {
+        
+    }
+
+    public void AllTimeLeaderboardAvailable(List<PlayerData> players)
+    {
+    }
+
+    public void DailyleaderboardAvailable(List<PlayerData> players)
+    {
+    }
+
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class Screenshot
+{
+  public Screenshot()
+  {
+
+  }
+
+  public static void Save()
+  {
+  }
+}
