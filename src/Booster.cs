@@ -1,4 +1,5 @@
 using UnityEngine;
 
 public class Booster : MonoBehaviour {
+    public enum BoosterType { SHIELD, BOUNCY, GemBooster }
 }

@@ -9,6 +9,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.Analytics;
 using UnityEngine.Rendering;
 using UnityEngine.Advertisements;
+using SYDEVEX.FiniteStateMachine;
 
 public class GlobalManager : MonoBehaviour
 {
@@ -112,6 +113,8 @@ public class GlobalManager : MonoBehaviour
 
 		facebookClient.LoginHandler += LoginSuccesfull;
 		facebookClient.LoggedOutHandler += LoggedOut;
+		gameFlow.leaderBoardPopup.GetComponent<LeaderboardController>().Init();
+		gameFlow.inboxMenu.GetComponent<FriendSelectorController>().Init();
 
 		profileManager.CheckForDailyReset();
 
@@ -247,6 +250,13 @@ public class GlobalManager : MonoBehaviour
 
 
 		_gameFSM.Update();
+
+		if (showFriendsPassed && _gameFSM.CurrentState is DefaultStates.MainMenuState)
+		{
+			showFriendsPassed = false;
+			_menuManager.Push(gameFlow.passedFriendPopup);
+			gameFlow.passedFriendPopup.GetComponent<FriendsPassedController>().Init(friendsPassedList);
+		}
 
 		//Back button control
 		if (Input.GetKeyDown(KeyCode.Escape))
@@ -397,6 +407,7 @@ public class GlobalManager : MonoBehaviour
 
 	public void GoToDailyReward()
 	{
+		this._menuManager.Push(gameFlow.dailyRewardMenu);
 	}
 
 	public void GoToLeaderBoard()

@@ -113,6 +113,7 @@ public class GolfyGameManager : MonoBehaviour, IGameManager {
 	}
 
 	public void Add5Moves(){
+		GlobalManager.Instance.dataStore.Moves += 5;
 	}
 
 	// GAME EVENTS

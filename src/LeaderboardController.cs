@@ -28,6 +28,7 @@ public class LeaderboardController : MonoBehaviour
 	private GameObject fbButton;
 
     private GlobalManager globalManager;
+    private FacebookImageDataStore imageStore;
     public GameObject ownElementDaily;
     public GameObject ownElementAllTime;
 
@@ -173,23 +174,116 @@ public class LeaderboardController : MonoBehaviour
 
     void BuildAllTimeLeaderboard()
     {
+        if (FB.IsLoggedIn)
+            globalManager.facebookClient.GetFriends(FriendsReceived);
+
+        globalManager.backend.GetLeaderboard(globalManager.gameManager.leaderboardId, (entries, rank, id) => AllTimeLeaderboardAvailable(ToPlayers(entries, System.DateTime.MinValue)), null);
     }
 
+    // The same board as the all time one, keeping the scores posted in the last 24 hours.
     void BuildDailyLeaderboard()
     {
+        globalManager.backend.GetLeaderboard(globalManager.gameManager.leaderboardId, (entries, rank, id) => DailyleaderboardAvailable(ToPlayers(entries, System.DateTime.UtcNow.AddHours(-24))), null);
     }
 
+    List<PlayerData> ToPlayers(List<GameUp.Leaderboard.Entry> entries, System.DateTime since)
+    {
+        List<PlayerData> players = new List<PlayerData>();
+        entries.ForEach(e =>
+        {
+            if (e.ScoreAt < since)
+                return;
+
+            PlayerData p = new PlayerData();
+            p.id = e.socialId;
+            p.username = string.IsNullOrEmpty(e.Name) ? globalManager.facebookClient.friendDataStore.GetFriend(e.socialId).username : e.Name;
+            p.score = e.Score;
+            players.Add(p);
+        });
+        return players;
+    }
+
+    void FriendsReceived(List<FriendData> friends)
+    {
+        OnFriendsListAvailable(friends.ConvertAll(f => f.id));
+        OnFriendsValueChanged(onlyFriends);
+    }
+
+    void ImageUpdated(string id)
+    {
+        Sprite sprite = imageStore.GetImage(id);
+        if (sprite == null)
+            return;
+
+        foreach (List<PlayerData> players in new List<PlayerData>[] { allTimePlayers, dailyPlayers })
+        {
+            if (players != null)
+                players.FindAll(p => p.id == id).ForEach(p =>
+                {
+                    p.tex = sprite.texture;
+                    p.isPicAvailable = true;
+                    // Update shows the name with the picture: by now the name may have arrived too.
+                    if (string.IsNullOrEmpty(p.username))
+                        p.username = globalManager.facebookClient.friendDataStore.GetFriend(id).username;
+                });
+        }
+    }
+
+    // Shows the players on the rows (only friends when the toggle is on); the pictures are set by Update.
+    // fetchData asks the image store for the pictures not loaded yet.
     public void PopualateLeaderboard(List<PlayerData> players, ref List<PlayerData> dataContainer, List<GameObject> elements, GameObject content, ref bool indexBool, ref List<int> indexList, bool fetchData = true)
     {
-        
+        if (players == null)
+            return;
+
+        if (imageStore == null)
+        {
+            imageStore = globalManager.facebookClient.imageDataStore;
+            imageStore.UpdateHandler += ImageUpdated;
+        }
+
+        dataContainer = players;
+        indexList = new List<int>();
+        elements.ForEach(e => e.SetActive(false));
+
+        int row = 0;
+        for (int i = 0; i < players.Count && row < maxElements; ++i)
+        {
+            PlayerData p = players[i];
+            p.element = null;
+            if (onlyFriends && (friendsList == null || !friendsList.Contains(p.id)))
+                continue;
+
+            p.element = elements[row++];
+            p.element.SetActive(true);
+            p.element.transform.Find("name").GetComponent<Text>().text = p.username;
+            p.element.transform.Find("score").GetComponent<Text>().text = p.score.ToString();
+            p.element.transform.Find("Image").GetComponent<Image>().sprite = null;
+
+            if (fetchData && !p.isPicAvailable)
+            {
+                Sprite sprite = imageStore.GetImage(p.id);
+                if (sprite != null)
+                {
+                    p.tex = sprite.texture;
+                    p.isPicAvailable = true;
+                }
+            }
+            indexList.Add(i);
+        }
+        indexBool = indexList.Count > 0;
+
+        content.GetComponent<RectTransform>().sizeDelta = new Vector2(content.GetComponent<RectTransform>().sizeDelta.x, row * elements[0].GetComponent<RectTransform>().rect.height * elements[0].transform.localScale.y);
     }
 
     public void AllTimeLeaderboardAvailable(List<PlayerData> players)
     {
+        PopualateLeaderboard(players, ref allTimePlayers, allTimeElements, allTimeContent, ref loadingAllTimeImages, ref loadingAllTimeIndexes);
     }
 
     public void DailyleaderboardAvailable(List<PlayerData> players)
     {
+        PopualateLeaderboard(players, ref dailyPlayers, dailyElements, dailyContent, ref loadingDailyImages, ref loadingDailyIndexes);
     }
 
 }

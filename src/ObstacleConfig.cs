@@ -1,4 +1,5 @@
 using UnityEngine;
+using SYDEVEX.FiniteStateMachine;
 
 public class ObstacleConfig : MonoBehaviour
 {

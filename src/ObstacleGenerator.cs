@@ -407,7 +407,7 @@ public class ObstacleGenerator : MonoBehaviour {
     private void OnPickedUp(GameObject g) {
         g.transform.position = Vector3.zero;
         if (g.activeSelf) {
-            int pow = GameManager.Instance.activeBoosters.Contains(BoosterType.GemBooster) ? 2 : 1;
+            int pow = GameManager.Instance.activeBoosters.Contains((int)Booster.BoosterType.GemBooster) ? 2 : 1;
             GlobalManager.Instance.soundManager.PlaySound(GlobalManager.Instance.soundManager.gem, 1f);
             GameManager.Instance.player.collectEffect.Play(true);
         }

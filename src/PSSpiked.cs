@@ -1,4 +1,5 @@
 using SYDEVEX;
+using SYDEVEX.FiniteStateMachine;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using SYDEVEX.FiniteStateMachine;
 
 /// <summary>
 /// Base for platform FSM states. It holds the ObstacleConfig that each state reads and changes.

@@ -43,7 +43,7 @@ public class Pulse : MonoBehaviour
 
     void OnDisable()
     {
-        Player player = GameManager.Instance.player;
+        HoloHop.Player player = GameManager.Instance.player;
         if (player != null)
         {
             player.onTick -= OnTick;

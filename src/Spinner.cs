@@ -148,12 +148,25 @@ public class Spinner : MonoBehaviour
 
     private void ClaimReward()
     {
-
+        // Only gems are kept: the profile holds no boosters or skins.
+        if(rewards[targetReward].rewardType == SpinnerRewards.RewardType.Gems){
+            PlayerProfile.AddGems(rewards[targetReward].rewardValue);
+        }
     }
 
     private void ChooseReward()
     {
+        //Weighted value i is section i; the wheel ends turned back by the section's angle
+        targetReward = weightedRand.GetValue();
+        targetAngle = 360.0f * 30 - (360.0f * 30 - targetReward * 360.0f / sections) / spinCurve.Evaluate(1.0f);
 
+        SpinnerRewards reward = rewards[targetReward];
+        if(reward.rewardType == SpinnerRewards.RewardType.Skin){
+            List<PlayerSkin> skins = GlobalManager.Instance.collection.availableSkins;
+            rewardSkinID = skins[Random.Range(0, skins.Count)].skinID;
+        }else if(reward.rewardType == SpinnerRewards.RewardType.Booster){
+            rewardBoosterID = reward.rewardValue;
+        }
     }
 
     // Update is called once per frame
@@ -264,5 +277,21 @@ public class Spinner : MonoBehaviour
 
     private void SetupRewards()
     {
+        //Section i holds weighted value i: boosters 0, 1, 2 at 0, 2, 4; 50 gems at 1; 200 gems at 3; a skin at 5
+        SpinnerRewards.RewardType[] types = { SpinnerRewards.RewardType.Booster, SpinnerRewards.RewardType.Gems, SpinnerRewards.RewardType.Booster,
+            SpinnerRewards.RewardType.Gems, SpinnerRewards.RewardType.Booster, SpinnerRewards.RewardType.Skin };
+        int[] values = { 0, 50, 1, 200, 2, 0 };
+
+        foreach(SpinnerRewards old in rewards){
+            Destroy(old.gameObject);
+        }
+        rewards.Clear();
+
+        for(int i = 0; i < sections; i++){
+            SpinnerRewards reward = Instantiate(rewardsPrefab, spinnerObject.transform, false);
+            reward.transform.localRotation = Quaternion.Euler(0.0f, 0.0f, i * 360.0f / sections);
+            reward.SetReward(types[i], values[i]);
+            rewards.Add(reward);
+        }
     }
 }

@@ -80,7 +80,13 @@ namespace HoloHop
 
         void CreateSkin()
         {
-
+            // The skin is kept across respawns: the spawn animation reassembles it from the death
+            // explosion.
+            if (skinObject == null)
+            {
+                skinObject = Instantiate(GameManager.Instance.skinManager.availableSkins[0].gameObject, transform, false);
+                skin = skinObject.GetComponent<PlayerSkin>();
+            }
         }
 
         public void Respawn()

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// One piece of the aiming arrow.
+/// </summary>
+public class ArrowElement : MonoBehaviour {
+
+	public new Renderer renderer;
+	public Renderer outlineRenderer;
+}

@@ -1,0 +1,542 @@
+// Plain stand-in for Unity's object model (UnityEngine.dll): objects, game objects, components,
+// behaviours and the transform hierarchy. No engine is rebuilt: the host (Host.cs) drives frames.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+	public class Object
+	{
+		static int nextId;
+		int id = ++nextId;
+		internal bool destroyed;
+		string objName = "";
+
+		public virtual string name { get { return objName; } set { objName = value; } }
+		public int GetInstanceID() { return id; }
+		internal void NewId() { id = ++nextId; }
+
+		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
+		public static bool operator ==(Object a, Object b)
+		{
+			if (IsNull(a) || IsNull(b)) return IsNull(a) && IsNull(b);
+			return ReferenceEquals(a, b);
+		}
+		public static bool operator !=(Object a, Object b) { return !(a == b); }
+		public static implicit operator bool(Object o) { return !IsNull(o); }
+		public override bool Equals(object o) { return o is Object u ? this == u : (o == null && IsNull(this)); }
+		public override int GetHashCode() { return id; }
+		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+		public static void Destroy(Object obj, float t = 0) { Host.Destroy(obj, t); }
+		public static void DestroyImmediate(Object obj) { Host.DestroyNow(obj); }
+
+		internal Object ShallowClone() { Object o = (Object)MemberwiseClone(); o.NewId(); return o; }
+
+		public static Object Instantiate(Object original) { return Cloner.Instantiate(original, null, false, null); }
+		public static Object Instantiate(Object original, Transform parent) { return Cloner.Instantiate(original, parent, false, null); }
+		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) { return Cloner.Instantiate(original, parent, instantiateInWorldSpace, null); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Instantiate(original, null, false, Tuple.Create(position, rotation)); }
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Instantiate(original, parent, false, Tuple.Create(position, rotation)); }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false, null); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, null); }
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent, worldPositionStays, null); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Instantiate(original, null, false, Tuple.Create(position, rotation)); }
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, Tuple.Create(position, rotation)); }
+
+		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
+		public static Object FindObjectOfType(Type type) { return Host.FindObjects(type, false).FirstOrDefault(); }
+		public static T[] FindObjectsOfType<T>() where T : Object { return Host.FindObjects(typeof(T), false).Cast<T>().ToArray(); }
+		public static Object[] FindObjectsOfType(Type type) { return Host.FindObjects(type, false).ToArray(); }
+	}
+
+	public sealed class GameObject : Object
+	{
+		internal readonly List<Component> components = new List<Component>();
+		internal Scene sceneRef;
+		bool active = true;
+
+		public string tag = "Untagged";
+		public int layer;
+
+		public GameObject() : this("New Game Object") { }
+		public GameObject(string name) : this(name, new Type[0]) { }
+		public GameObject(string name, params Type[] types)
+		{
+			this.name = name;
+			bool rect = types.Contains(typeof(RectTransform));
+			Transform t = rect ? new RectTransform() : new Transform();
+			t.go = this;
+			components.Add(t);
+			sceneRef = Host.NewObjectScene();
+			Host.Register(this);
+			foreach (Type type in types)
+				if (type != typeof(RectTransform) && type != typeof(Transform)) AddComponent(type);
+		}
+		internal GameObject(string name, bool rect, Scene scene)
+		{
+			this.name = name;
+			Transform t = rect ? new RectTransform() : new Transform();
+			t.go = this;
+			components.Add(t);
+			sceneRef = scene;
+			Host.Register(this);
+		}
+
+		public Transform transform { get { return (Transform)components[0]; } }
+		public GameObject gameObject { get { return this; } }
+		public Scene scene { get { return sceneRef; } }
+		public bool activeSelf { get { return active; } }
+		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+		public bool CompareTag(string t) { return tag == t; }
+
+		internal void SetActiveRaw(bool value) { active = value; }
+		public void SetActive(bool value)
+		{
+			if (active == value) return;
+			bool was = activeInHierarchy;
+			active = value;
+			if (!was && activeInHierarchy) Host.Activate(this);
+			else if (was && !activeInHierarchy) Host.Deactivate(this);
+		}
+
+		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+		public Component AddComponent(Type type)
+		{
+			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+				foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+					if (r != null && GetComponent(r) == null) AddComponent(r);
+			Component c = (Component)Activator.CreateInstance(type, true);
+			c.go = this;
+			Cloner.Defaults(c);
+			components.Add(c);
+			if (activeInHierarchy && sceneRef.IsLive) Host.Awaken(c);
+			return c;
+		}
+
+		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
+		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
+		public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray(); }
+		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+		public Component GetComponentInChildren(Type type, bool includeInactive = false) { return (Component)Descend(type, includeInactive).FirstOrDefault(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return Descend(typeof(T), includeInactive).Cast<T>().ToArray(); }
+		public T GetComponentInParent<T>()
+		{
+			for (Transform t = transform; t != null; t = t.parent)
+				if (t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
+			return default(T);
+		}
+		public T[] GetComponentsInParent<T>(bool includeInactive = false)
+		{
+			List<T> list = new List<T>();
+			for (Transform t = transform; t != null; t = t.parent)
+				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
+			return list.ToArray();
+		}
+		internal IEnumerable<Component> Descend(Type type, bool includeInactive)
+		{
+			if (!includeInactive && !activeInHierarchy) yield break;
+			foreach (Component c in components.ToArray())
+				if (type.IsInstanceOfType(c) && !c.destroyed) yield return c;
+			foreach (Transform child in transform.children.ToArray())
+				foreach (Component c in child.gameObject.Descend(type, includeInactive)) yield return c;
+		}
+
+		public void SendMessage(string method, object value = null) { foreach (Component c in components.ToArray()) if (c is Behaviour b) Host.Send(b, method, value); }
+
+		public static GameObject Find(string name)
+		{
+			if (name.Contains("/"))
+			{
+				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
+				foreach (GameObject root in Host.LiveObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
+				{
+					Transform t = root.transform.Find(parts[1]);
+					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
+				}
+				return null;
+			}
+			return Host.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+		}
+		public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
+		public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
+	}
+
+	public class Component : Object
+	{
+		internal GameObject go;
+		public GameObject gameObject { get { return go; } }
+		public Transform transform { get { return go.transform; } }
+		public override string name { get { return go.name; } set { go.name = value; } }
+		public string tag { get { return go.tag; } set { go.tag = value; } }
+		public bool CompareTag(string t) { return go.tag == t; }
+		public T GetComponent<T>() { return go.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return go.GetComponent(type); }
+		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
+		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
+		public void SendMessage(string method, object value = null) { go.SendMessage(method, value); }
+	}
+
+	public class Behaviour : Component
+	{
+		bool isEnabled = true;
+		internal bool awoken, enabledSent, started;
+		public bool enabled
+		{
+			get { return isEnabled; }
+			set
+			{
+				if (isEnabled == value) return;
+				isEnabled = value;
+				if (awoken && go.activeInHierarchy && go.sceneRef.IsLive)
+				{
+					if (value && !enabledSent) { enabledSent = true; Host.Send(this, "OnEnable"); }
+					else if (!value && enabledSent) { enabledSent = false; Host.Send(this, "OnDisable"); }
+				}
+			}
+		}
+		public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
+		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
+		public void StopCoroutine(IEnumerator routine) { Host.StopCoroutines(this, routine); }
+		public void StopAllCoroutines() { Host.StopCoroutines(this, null); }
+		public void Invoke(string method, float time) { StartCoroutine(Later(method, time)); }
+		IEnumerator Later(string method, float time) { yield return new WaitForSeconds(time); Host.Send(this, method); }
+		public static void print(object message) { Debug.Log(message); }
+	}
+
+	public class ScriptableObject : Object
+	{
+		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+		public static ScriptableObject CreateInstance(Type type) { ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true); o.name = type.Name; return o; }
+	}
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform parentT;
+		internal readonly List<Transform> children = new List<Transform>();
+		public Vector3 localPosition;
+		public Quaternion localRotation = Quaternion.identity;
+		public Vector3 localScale = Vector3.one;
+
+		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
+		public Transform root { get { return parentT == null ? this : parentT.root; } }
+		public int childCount { get { return children.Count; } }
+		public Transform GetChild(int index) { return children[index]; }
+		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
+		public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
+		public void SetSiblingIndex(int index) { if (parentT != null) { parentT.children.Remove(this); parentT.children.Insert(Math.Min(index, parentT.children.Count), this); } }
+		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
+		public void SetAsFirstSibling() { SetSiblingIndex(0); }
+		public bool IsChildOf(Transform t) { for (Transform p = this; p != null; p = p.parentT) if (p == t) return true; return false; }
+
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
+			bool was = go.activeInHierarchy && go.sceneRef.IsLive;
+			if (parentT != null) parentT.children.Remove(this);
+			parentT = p;
+			if (p != null) p.children.Add(this);
+			Host.MoveToScene(go, p != null ? p.go.sceneRef : (go.sceneRef.IsValid() ? go.sceneRef : Host.NewObjectScene()));
+			if (worldPositionStays)
+			{
+				position = pos; rotation = rot;
+				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				localScale = new Vector3(scale.x / (ps.x == 0 ? 1 : ps.x), scale.y / (ps.y == 0 ? 1 : ps.y), scale.z / (ps.z == 0 ? 1 : ps.z));
+			}
+			bool now = go.activeInHierarchy && go.sceneRef.IsLive;
+			if (!was && now) Host.Activate(go);
+			else if (was && !now) Host.Deactivate(go);
+		}
+
+		public Matrix4x4 localToWorldMatrix
+		{
+			get
+			{
+				Matrix4x4 m = Matrix4x4.TRS(localPosition, localRotation, localScale);
+				return parentT == null ? m : parentT.localToWorldMatrix * m;
+			}
+		}
+		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
+		public Vector3 position
+		{
+			get { return parentT == null ? localPosition : parentT.TransformPoint(localPosition); }
+			set { localPosition = parentT == null ? value : parentT.InverseTransformPoint(value); }
+		}
+		public Quaternion rotation
+		{
+			get { return parentT == null ? localRotation : parentT.rotation * localRotation; }
+			set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
+		}
+		public Vector3 lossyScale { get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+		public Vector3 forward { get { return rotation * Vector3.forward; } }
+		public Vector3 up { get { return rotation * Vector3.up; } }
+		public Vector3 right { get { return rotation * Vector3.right; } }
+
+		public Vector3 TransformPoint(Vector3 p) { return localToWorldMatrix.MultiplyPoint3x4(p); }
+		public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
+		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
+		public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
+		public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
+		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
+		public void Translate(Vector3 t) { position += rotation * t; }
+		public void Rotate(Vector3 euler) { localRotation = localRotation * Quaternion.Euler(euler); }
+		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+		public void LookAt(Vector3 target) { Vector3 d = target - position; if (d != Vector3.zero) rotation = Quaternion.LookRotation(d); }
+		public void LookAt(Transform target) { LookAt(target.position); }
+
+		public Transform Find(string path)
+		{
+			Transform t = this;
+			foreach (string part in path.Split('/'))
+			{
+				t = t.children.FirstOrDefault(c => c.name == part);
+				if (t == null) return null;
+			}
+			return t;
+		}
+		public Transform FindChild(string path) { return Find(path); }
+	}
+
+	public class RectTransform : Transform
+	{
+		public Vector2 sizeDelta = new Vector2(100, 100);
+		public Vector2 pivot = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+		public Vector2 anchoredPosition { get { return new Vector2(localPosition.x, localPosition.y); } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
+		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
+		public void GetWorldCorners(Vector3[] corners)
+		{
+			Rect r = rect;
+			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin, 0));
+			corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax, 0));
+			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0));
+			corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0));
+		}
+		public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size) { if (axis == Axis.Horizontal) sizeDelta.x = size; else sizeDelta.y = size; }
+		public enum Axis { Horizontal, Vertical }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public class DisallowMultipleComponent : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public class ExecuteInEditMode : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
+	[AttributeUsage(AttributeTargets.Class)] public class CreateAssetMenuAttribute : Attribute { public string fileName; public string menuName; public int order; }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public class RequireComponent : Attribute
+	{
+		public Type m_Type0, m_Type1, m_Type2;
+		public RequireComponent(Type t) { m_Type0 = t; }
+		public RequireComponent(Type t, Type t1) { m_Type0 = t; m_Type1 = t1; }
+		public RequireComponent(Type t, Type t1, Type t2) { m_Type0 = t; m_Type1 = t1; m_Type2 = t2; }
+	}
+
+	public struct LayerMask
+	{
+		static readonly string[] names = new string[32];
+		static LayerMask()
+		{
+			string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Player", "SeeThrough", "SeeThroughLevel", "PillarSprites" };
+			Array.Copy(builtIn, names, builtIn.Length);
+		}
+		public int value;
+		public static implicit operator int(LayerMask m) { return m.value; }
+		public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
+		public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
+		public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? names[layer] ?? "" : ""; }
+		public static int GetMask(params string[] layers)
+		{
+			int mask = 0;
+			foreach (string l in layers) { int i = NameToLayer(l); if (i >= 0) mask |= 1 << i; }
+			return mask;
+		}
+	}
+
+	public static class Resources
+	{
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object { return Host.FindObjects(typeof(T), true).Cast<T>().ToArray(); }
+	}
+
+	// Clones a GameObject tree as Unity's Instantiate does: a component's serialized fields are
+	// copied (every field for the engine's own components), references inside the tree point at the
+	// clones, and everything else is shared.
+	static class Cloner
+	{
+		internal static Object Instantiate(Object original, Transform parent, bool worldStays, Tuple<Vector3, Quaternion> place)
+		{
+			if (original is ScriptableObject || !(original is GameObject || original is Component))
+			{
+				Object copy = original.ShallowClone();
+				copy.name = original.name + "(Clone)";
+				return copy;
+			}
+			GameObject srcGo = original is Component comp ? comp.gameObject : (GameObject)original;
+			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+			Scene scene = parent != null ? parent.go.sceneRef : Host.NewObjectScene();
+			GameObject clone = CloneTree(srcGo, map, scene);
+			clone.name = srcGo.name + "(Clone)";
+			foreach (var pair in map.ToList())
+				if (pair.Key is Component src && !(src is Transform)) CopyFields(src, pair.Value, map, src.GetType());
+			foreach (var pair in map.ToList())
+				if (pair.Key is Transform src) CopyTransform(src, (Transform)pair.Value);
+			Transform t = clone.transform;
+			if (parent != null)
+			{
+				t.parentT = parent;
+				parent.children.Add(t);
+				if (worldStays) { t.position = srcGo.transform.position; t.rotation = srcGo.transform.rotation; }
+			}
+			if (place != null) { t.position = place.Item1; t.rotation = place.Item2; }
+			if (clone.activeInHierarchy && scene.IsLive) Host.Activate(clone);
+			return original is Component ? (Object)map[original] : clone;
+		}
+
+		static GameObject CloneTree(GameObject src, Dictionary<object, object> map, Scene scene)
+		{
+			GameObject dst = new GameObject(src.name, src.transform is RectTransform, scene);
+			dst.tag = src.tag;
+			dst.layer = src.layer;
+			dst.SetActiveRaw(src.activeSelf);
+			map[src] = dst;
+			map[src.transform] = dst.transform;
+			foreach (Component c in src.components.Skip(1))
+			{
+				if (c.destroyed) continue;
+				Component n = (Component)Activator.CreateInstance(c.GetType(), true);
+				n.go = dst;
+				dst.components.Add(n);
+				map[c] = n;
+			}
+			foreach (Transform child in src.transform.children)
+			{
+				GameObject cc = CloneTree(child.go, map, scene);
+				cc.transform.parentT = dst.transform;
+				dst.transform.children.Add(cc.transform);
+			}
+			return dst;
+		}
+
+		static void CopyTransform(Transform s, Transform d)
+		{
+			d.localPosition = s.localPosition; d.localRotation = s.localRotation; d.localScale = s.localScale;
+			if (s is RectTransform rs && d is RectTransform rd)
+			{
+				rd.sizeDelta = rs.sizeDelta; rd.pivot = rs.pivot; rd.anchorMin = rs.anchorMin; rd.anchorMax = rs.anchorMax;
+			}
+		}
+
+		static bool IsEngine(Type t) { return t.Assembly == typeof(Object).Assembly; }
+
+		// Unity's serializer leaves no serialized string, array, list or plain class null.
+		internal static void Defaults(Component c)
+		{
+			for (Type t = c.GetType(); !IsEngine(t); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (f.IsInitOnly || f.GetValue(c) != null || !Serialized(f) || typeof(Object).IsAssignableFrom(ft)) continue;
+					if (ft == typeof(string)) f.SetValue(c, "");
+					else if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsClass && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
+				}
+		}
+
+		internal static void CopyFields(object src, object dst, Dictionary<object, object> map, Type type)
+		{
+			for (Type t = type; t != null && t != typeof(Object) && t != typeof(Component) && t != typeof(MonoBehaviour); t = t.BaseType)
+			{
+				if (t == typeof(Behaviour)) { ((Behaviour)dst).enabled = ((Behaviour)src).enabled; continue; }
+				bool engine = IsEngine(t);
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (f.IsInitOnly || f.IsNotSerialized) continue;
+					if (!engine && !Serialized(f)) continue;
+					f.SetValue(dst, Copy(f.GetValue(src), map, engine));
+				}
+			}
+		}
+
+		static bool Serialized(FieldInfo f)
+		{
+			if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) return false;
+			Type t = f.FieldType;
+			if (t.IsArray) t = t.GetElementType();
+			else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) t = t.GetGenericArguments()[0];
+			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsEngine(t) || t.IsDefined(typeof(SerializableAttribute), false);
+		}
+
+		static object Copy(object v, Dictionary<object, object> map, bool engine)
+		{
+			if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
+			if (v is Object u) return map.TryGetValue(u, out object m) ? m : u;
+			if (v is Delegate d)
+			{
+				Delegate result = null;
+				foreach (Delegate one in d.GetInvocationList())
+					result = Delegate.Combine(result, one.Target is Object o && map.TryGetValue(o, out object nt) ? Delegate.CreateDelegate(one.GetType(), nt, one.Method) : one);
+				return result;
+			}
+			if (map.TryGetValue(v, out object done)) return done;
+			Type t = v.GetType();
+			if (v is Array a)
+			{
+				Array na = Array.CreateInstance(t.GetElementType(), a.Length);
+				map[v] = na;
+				for (int i = 0; i < a.Length; i++) na.SetValue(Copy(a.GetValue(i), map, engine), i);
+				return na;
+			}
+			if (v is IList list && t.IsGenericType)
+			{
+				IList nl = (IList)Activator.CreateInstance(t);
+				map[v] = nl;
+				foreach (object e in list) nl.Add(Copy(e, map, engine));
+				return nl;
+			}
+			if (v is IDictionary dict && engine)
+			{
+				IDictionary nd = (IDictionary)Activator.CreateInstance(t);
+				map[v] = nd;
+				foreach (DictionaryEntry e in dict) nd[Copy(e.Key, map, engine)] = Copy(e.Value, map, engine);
+				return nd;
+			}
+			if (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false))
+			{
+				if (t.Namespace == "UnityEngine" && t.IsValueType && IsEngine(t) && t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).All(f => f.FieldType.IsPrimitive)) return v;
+				object n = t.IsValueType ? v : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+				if (!t.IsValueType) map[v] = n;
+				foreach (FieldInfo f in AllFields(t))
+					if (!f.IsInitOnly && !f.IsNotSerialized && (IsEngine(f.DeclaringType) || Serialized(f))) f.SetValue(n, Copy(f.GetValue(v), map, engine));
+				return n;
+			}
+			return v;
+		}
+
+		static IEnumerable<FieldInfo> AllFields(Type t)
+		{
+			for (; t != null && t != typeof(object) && t != typeof(ValueType); t = t.BaseType)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					yield return f;
+		}
+	}
+}

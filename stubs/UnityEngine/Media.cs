@@ -1,0 +1,148 @@
+// Plain stand-in for Unity's Animator, ParticleSystem, AudioSource/AudioClip and WWW (UnityEngine.dll).
+// Nothing is animated, emitted or heard: state is kept. WWW does real HTTP GETs (or reads file:// URLs).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+	public struct AnimatorStateInfo
+	{
+		string state;
+		float len, time;
+		internal AnimatorStateInfo(string state, float length, float normalizedTime) { this.state = state; len = length; time = normalizedTime; }
+		public float length { get { return len; } }
+		public float normalizedTime { get { return time; } }
+		public bool IsName(string name) { return name == state || name == "Base Layer." + state; }
+	}
+
+	public class Animator : Behaviour
+	{
+		public float speed = 1f;
+		// Stand-in only: the length in seconds of every state, and the triggers set and not yet consumed.
+		public float stateLength = 1f;
+		public List<string> triggers = new List<string>();
+		string state = "";
+		float time;
+
+		public void SetTrigger(string name) { if (!triggers.Contains(name)) triggers.Add(name); }
+		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
+		{
+			time = float.IsNegativeInfinity(normalizedTime) ? (stateName == state ? time : 0f) : normalizedTime;
+			state = stateName;
+		}
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state, stateLength, time); }
+
+		// As Unity, an animator starts over in its default state when it is enabled again.
+		void OnEnable() { state = ""; time = 0f; }
+		void Update() { time += Time.deltaTime * speed / stateLength; }
+	}
+
+	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+
+	public class ParticleSystem : Component
+	{
+		public struct MinMaxCurve
+		{
+			public float constant;
+			public MinMaxCurve(float constant) { this.constant = constant; }
+		}
+
+		public struct EmissionModule
+		{
+			internal ParticleSystem system;
+			public MinMaxCurve rateOverTime { get { return system.rate; } set { system.rate = value; } }
+		}
+
+		bool playing;
+		MinMaxCurve rate = new MinMaxCurve(10f);
+
+		public bool isPlaying { get { return playing; } }
+		public bool isStopped { get { return !playing; } }
+		public EmissionModule emission { get { return new EmissionModule { system = this }; } }
+
+		public void Play(bool withChildren = true)
+		{
+			playing = true;
+			if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>()) p.playing = true;
+		}
+		public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
+		{
+			playing = false;
+			if (withChildren) foreach (ParticleSystem p in GetComponentsInChildren<ParticleSystem>(true)) p.playing = false;
+		}
+	}
+
+	public class AudioClip : Object
+	{
+		float len;
+		public float length { get { return len; } }
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) { return new AudioClip { name = name, len = (float)lengthSamples / frequency }; }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool loop;
+		// Stand-in only: every clip played (Play and PlayOneShot), in order.
+		public List<AudioClip> played = new List<AudioClip>();
+		public AudioClip lastPlayed { get { return played.Count > 0 ? played[played.Count - 1] : null; } }
+		bool playing;
+		float time;
+
+		public bool isPlaying { get { return playing; } }
+		public void Play()
+		{
+			if (!isActiveAndEnabled || clip == null) return;
+			playing = true;
+			time = 0f;
+			played.Add(clip);
+		}
+		public void Stop() { playing = false; }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { if (isActiveAndEnabled && clip != null) played.Add(clip); }
+
+		void Update() { if (playing && !loop && (clip == null || (time += Time.unscaledDeltaTime) >= clip.length)) playing = false; }
+		void OnDisable() { playing = false; }
+	}
+
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		static readonly HttpClient client = new HttpClient();
+		readonly CancellationTokenSource cancel = new CancellationTokenSource();
+		volatile bool done;
+		string err;
+		byte[] data = new byte[0];
+
+		public WWW(string url) { Task.Run(() => Fetch(url)); }
+
+		async Task Fetch(string url)
+		{
+			try
+			{
+				if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) data = File.ReadAllBytes(new Uri(url).LocalPath);
+				else
+					using (HttpResponseMessage r = await client.GetAsync(url, cancel.Token))
+					{
+						data = await r.Content.ReadAsByteArrayAsync();
+						if (!r.IsSuccessStatusCode) err = (int)r.StatusCode + " " + r.ReasonPhrase;
+					}
+			}
+			catch (Exception e) { err = e.Message; }
+			done = true;
+		}
+
+		public bool isDone { get { return done; } }
+		public override bool keepWaiting { get { return !done; } }
+		public string error { get { return err; } }
+		public byte[] bytes { get { return data; } }
+		public string text { get { return Encoding.UTF8.GetString(data); } }
+		public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); t.LoadImage(data); return t; } }
+		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(data); }
+		public void Dispose() { cancel.Cancel(); }
+	}
+}

@@ -1,0 +1,87 @@
+// Plain stand-in for Unity's packages Analytics, Advertisements (Unity Ads) and Purchasing (Unity IAP, codeless
+// IAPButton). Nothing leaves the machine: events are recorded, ads answer with a set result, purchases are never paid.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.Analytics
+{
+	public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+
+	public static class Analytics
+	{
+		// Stand-in only: every custom event sent, in order, with its data.
+		public static readonly List<KeyValuePair<string, IDictionary<string, object>>> events = new List<KeyValuePair<string, IDictionary<string, object>>>();
+
+		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
+		{
+			events.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
+			return AnalyticsResult.Ok;
+		}
+	}
+}
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult { Failed, Skipped, Finished }
+
+	public class ShowOptions
+	{
+		public Action<ShowResult> resultCallback { get; set; }
+	}
+
+	public static class Advertisement
+	{
+		// Stand-in only: the result every Show reports, set by the host or a test.
+		public static ShowResult showResult = ShowResult.Finished;
+
+		public static bool isInitialized { get; internal set; }
+		public static void Initialize(string gameId, bool testMode = false) { isInitialized = true; }
+		public static bool IsReady(string placementId) { return isInitialized; }
+		public static void Show(string placementId, ShowOptions showOptions)
+		{
+			if (showOptions != null && showOptions.resultCallback != null) showOptions.resultCallback(showResult);
+		}
+	}
+}
+
+namespace UnityEngine.Purchasing
+{
+	public enum ProductType { Consumable, NonConsumable, Subscription }
+
+	public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+
+	public class ProductDefinition
+	{
+		public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+		public string id { get; private set; }
+		public ProductType type { get; private set; }
+	}
+
+	public class Product
+	{
+		internal Product(ProductDefinition definition) { this.definition = definition; }
+		public ProductDefinition definition { get; private set; }
+	}
+
+	// The codeless IAP button. No store here: a purchase always fails, unless a test switches paid purchases on.
+	public class IAPButton : MonoBehaviour
+	{
+		[Serializable] public class OnPurchaseCompletedEvent : UnityEvent<Product> { }
+		[Serializable] public class OnPurchaseFailedEvent : UnityEvent<Product, PurchaseFailureReason> { }
+
+		public string productId;
+		public OnPurchaseCompletedEvent onPurchaseComplete = new OnPurchaseCompletedEvent();
+		public OnPurchaseFailedEvent onPurchaseFailed = new OnPurchaseFailedEvent();
+
+		// Only the tests (InternalsVisibleTo) may make purchases succeed.
+		internal static bool purchasesSucceed;
+
+		public void PurchaseProduct()
+		{
+			Product product = new Product(new ProductDefinition(productId, ProductType.Consumable));
+			if (purchasesSucceed) onPurchaseComplete.Invoke(product);
+			else onPurchaseFailed.Invoke(product, PurchaseFailureReason.PurchasingUnavailable);
+		}
+	}
+}

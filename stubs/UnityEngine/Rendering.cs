@@ -1,0 +1,276 @@
+// Plain stand-in for Unity's rendering state (UnityEngine.dll): renderers, materials, shaders,
+// textures, sprites, text meshes, Graphics, Gizmos and UnityEngine.Rendering. No renderer: values are kept, nothing is drawn.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	// Property values shared by Material, MaterialPropertyBlock and Shader globals. Replaced, never changed, once handed to a Renderer.
+	internal class PropertyStore
+	{
+		internal Dictionary<int, float> floats = new Dictionary<int, float>();
+		internal Dictionary<int, Vector4> vectors = new Dictionary<int, Vector4>();
+		internal Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
+
+		internal PropertyStore Copy()
+		{
+			return new PropertyStore { floats = new Dictionary<int, float>(floats), vectors = new Dictionary<int, Vector4>(vectors), textures = new Dictionary<int, Texture>(textures) };
+		}
+		internal bool Has(int id) { return floats.ContainsKey(id) || vectors.ContainsKey(id) || textures.ContainsKey(id); }
+		internal float F(int id) { float v; return floats.TryGetValue(id, out v) ? v : 0f; }
+		internal Vector4 V(int id) { Vector4 v; return vectors.TryGetValue(id, out v) ? v : new Vector4(); }
+		internal Texture T(int id) { Texture v; return textures.TryGetValue(id, out v) ? v : null; }
+	}
+
+	public class Shader : Object
+	{
+		static Dictionary<string, Shader> found = new Dictionary<string, Shader>();
+		static Dictionary<string, int> ids = new Dictionary<string, int>();
+		static PropertyStore globals = new PropertyStore();
+
+		public static Shader Find(string name)
+		{
+			Shader s;
+			if (!found.TryGetValue(name, out s)) found[name] = s = new Shader { name = name };
+			return s;
+		}
+		public static int PropertyToID(string name)
+		{
+			int id;
+			if (!ids.TryGetValue(name, out id)) ids[name] = id = ids.Count + 1;
+			return id;
+		}
+		public static void SetGlobalFloat(string name, float value) { globals.floats[PropertyToID(name)] = value; }
+		public static void SetGlobalVector(string name, Vector4 value) { globals.vectors[PropertyToID(name)] = value; }
+		public static void SetGlobalTexture(string name, Texture value) { globals.textures[PropertyToID(name)] = value; }
+		public static float GetGlobalFloat(string name) { return globals.F(PropertyToID(name)); }
+		public static Vector4 GetGlobalVector(string name) { return globals.V(PropertyToID(name)); }
+		public static Texture GetGlobalTexture(string name) { return globals.T(PropertyToID(name)); }
+	}
+
+	public class Material : Object
+	{
+		internal PropertyStore props = new PropertyStore();
+		internal Renderer owner;
+		public Shader shader;
+		public int renderQueue = 2000;
+
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { shader = source.shader; renderQueue = source.renderQueue; props = source.props.Copy(); name = source.name; }
+
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+
+		public bool HasProperty(string name) { return props.Has(Shader.PropertyToID(name)); }
+		public bool HasProperty(int id) { return props.Has(id); }
+		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
+		public void SetColor(int id, Color value) { props.vectors[id] = new Vector4(value.r, value.g, value.b, value.a); }
+		public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
+		public void SetVector(int id, Vector4 value) { props.vectors[id] = value; }
+		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
+		public void SetFloat(int id, float value) { props.floats[id] = value; }
+		public void SetInt(string name, int value) { SetFloat(Shader.PropertyToID(name), value); }
+		public void SetInt(int id, int value) { SetFloat(id, value); }
+		public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
+		public void SetTexture(int id, Texture value) { props.textures[id] = value; }
+		public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
+		public Color GetColor(int id) { Vector4 v = props.V(id); return new Color(v.x, v.y, v.z, v.w); }
+		public Vector4 GetVector(string name) { return props.V(Shader.PropertyToID(name)); }
+		public Vector4 GetVector(int id) { return props.V(id); }
+		public float GetFloat(string name) { return props.F(Shader.PropertyToID(name)); }
+		public float GetFloat(int id) { return props.F(id); }
+		public int GetInt(string name) { return (int)props.F(Shader.PropertyToID(name)); }
+		public int GetInt(int id) { return (int)props.F(id); }
+		public Texture GetTexture(string name) { return props.T(Shader.PropertyToID(name)); }
+		public Texture GetTexture(int id) { return props.T(id); }
+	}
+
+	public class MaterialPropertyBlock
+	{
+		internal PropertyStore props = new PropertyStore();
+
+		public void Clear() { props = new PropertyStore(); }
+		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
+		public void SetColor(int id, Color value) { props.vectors[id] = new Vector4(value.r, value.g, value.b, value.a); }
+		public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
+		public void SetVector(int id, Vector4 value) { props.vectors[id] = value; }
+		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
+		public void SetFloat(int id, float value) { props.floats[id] = value; }
+		public void SetInt(string name, int value) { SetFloat(Shader.PropertyToID(name), value); }
+		public void SetInt(int id, int value) { SetFloat(id, value); }
+		public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
+		public void SetTexture(int id, Texture value) { props.textures[id] = value; }
+		public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
+		public Color GetColor(int id) { Vector4 v = props.V(id); return new Color(v.x, v.y, v.z, v.w); }
+		public Vector4 GetVector(string name) { return props.V(Shader.PropertyToID(name)); }
+		public Vector4 GetVector(int id) { return props.V(id); }
+		public float GetFloat(string name) { return props.F(Shader.PropertyToID(name)); }
+		public float GetFloat(int id) { return props.F(id); }
+		public int GetInt(string name) { return (int)props.F(Shader.PropertyToID(name)); }
+		public int GetInt(int id) { return (int)props.F(id); }
+		public Texture GetTexture(string name) { return props.T(Shader.PropertyToID(name)); }
+		public Texture GetTexture(int id) { return props.T(id); }
+	}
+
+	public class Renderer : Component
+	{
+		Material[] mats = new Material[0];
+		PropertyStore block = new PropertyStore();
+		public bool enabled = true;
+
+		public Material sharedMaterial
+		{
+			get { return mats.Length > 0 ? mats[0] : null; }
+			set { Material[] a = mats.Length > 0 ? (Material[])mats.Clone() : new Material[1]; a[0] = value; mats = a; }
+		}
+		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); } }
+
+		// As Unity: the first get gives this renderer its own copy of the shared material.
+		public Material material
+		{
+			get { Material m = sharedMaterial; if (m != null && (object)m.owner != this) sharedMaterial = m = Instance(m); return m; }
+			set { sharedMaterial = value; }
+		}
+		public Material[] materials
+		{
+			get
+			{
+				Material[] a = (Material[])mats.Clone();
+				for (int i = 0; i < a.Length; i++)
+					if (a[i] != null && (object)a[i].owner != this) a[i] = Instance(a[i]);
+				mats = a;
+				return (Material[])a.Clone();
+			}
+			set { sharedMaterials = value; }
+		}
+		Material Instance(Material m) { return new Material(m) { name = m.name + " (Instance)", owner = this }; }
+
+		public void GetPropertyBlock(MaterialPropertyBlock properties) { properties.props = block.Copy(); }
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties == null ? new PropertyStore() : properties.props.Copy(); }
+
+		// World box of the MeshFilter's mesh bounds; a unit box at the position when there is no mesh.
+		public Bounds bounds
+		{
+			get
+			{
+				MeshFilter mf = GetComponent<MeshFilter>();
+				if (mf == null || mf.sharedMesh == null) return new Bounds(transform.position, Vector3.one);
+				Bounds b = mf.sharedMesh.bounds;
+				Matrix4x4 m = transform.localToWorldMatrix;
+				Vector3 min = m.MultiplyPoint3x4(b.min), max = min;
+				for (int i = 1; i < 8; i++)
+				{
+					Vector3 c = m.MultiplyPoint3x4(b.center + Vector3.Scale(b.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
+					min = Vector3.Min(min, c);
+					max = Vector3.Max(max, c);
+				}
+				return new Bounds((min + max) * 0.5f, max - min);
+			}
+		}
+	}
+
+	public class MeshRenderer : Renderer { }
+
+	public class Texture : Object
+	{
+		internal int w, h;
+		public int width { get { return w; } }
+		public int height { get { return h; } }
+	}
+
+	public class Texture2D : Texture
+	{
+		public Texture2D(int width, int height) { w = width; h = height; }
+
+		// Reads the size from a PNG or JPEG header; anything else gives Unity's 8x8 stand-in and false.
+		public bool LoadImage(byte[] data)
+		{
+			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
+			{
+				w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
+				h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
+				return true;
+			}
+			if (data != null && data.Length > 4 && data[0] == 0xFF && data[1] == 0xD8)
+			{
+				int i = 2;
+				while (i + 9 < data.Length && data[i] == 0xFF)
+				{
+					byte marker = data[i + 1];
+					if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
+					{
+						h = (data[i + 5] << 8) | data[i + 6];
+						w = (data[i + 7] << 8) | data[i + 8];
+						return true;
+					}
+					i += 2 + ((data[i + 2] << 8) | data[i + 3]);
+				}
+			}
+			w = 8; h = 8;
+			return false;
+		}
+	}
+
+	public enum RenderTextureFormat { ARGB32 = 0, Default = 7 }
+
+	public class RenderTexture : Texture
+	{
+		public int depth;
+		public RenderTextureFormat format;
+
+		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { w = width; h = height; this.depth = depth; this.format = format; }
+		public void DiscardContents() { }
+		public void Release() { }
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+	}
+
+	public class TextMesh : Component
+	{
+		public string text = "";
+	}
+
+	public static class Graphics
+	{
+		public static void Blit(Texture source, RenderTexture dest) { }
+		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { }
+	}
+
+	public static class Gizmos
+	{
+		public static Color color;
+		public static Matrix4x4 matrix = Matrix4x4.identity;
+		public static void DrawCube(Vector3 center, Vector3 size) { }
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+	}
+}
+
+namespace UnityEngine.Rendering
+{
+	public enum BlendMode { Zero = 0, One = 1, SrcAlpha = 5, OneMinusSrcAlpha = 10 }
+	public enum CameraEvent { AfterImageEffects = 19 }
+	public enum BuiltinRenderTextureType { None = 0, CurrentActive = 1, CameraTarget = 2 }
+
+	public struct RenderTargetIdentifier
+	{
+		public BuiltinRenderTextureType type;
+		public Texture texture;
+		public static implicit operator RenderTargetIdentifier(BuiltinRenderTextureType type) { return new RenderTargetIdentifier { type = type }; }
+		public static implicit operator RenderTargetIdentifier(Texture tex) { return new RenderTargetIdentifier { texture = tex }; }
+	}
+
+	public class CommandBuffer
+	{
+		// Stand-in: the blits recorded, as (source, dest).
+		public List<KeyValuePair<RenderTargetIdentifier, RenderTargetIdentifier>> blits = new List<KeyValuePair<RenderTargetIdentifier, RenderTargetIdentifier>>();
+		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) { blits.Add(new KeyValuePair<RenderTargetIdentifier, RenderTargetIdentifier>(source, dest)); }
+	}
+}

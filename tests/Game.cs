@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Linq;
+using Facebook.Unity;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// The engine stand-in is one process-wide world: each test starts it afresh, with its own data folder,
+// and plays through the start example's scenes and commands.
+public abstract class Game : IDisposable
+{
+	protected Game()
+	{
+		Host.Reset(Path.Combine(Path.GetTempPath(), "golf-tests", Guid.NewGuid().ToString("N")));
+		SocialGraph.Reset();
+		GameUp.Client.Reset();
+		GlobalManager.Instance = null;
+		GameManager.Instance = null;
+		Scenes.Register();
+	}
+
+	public void Dispose() { Assert.Empty(Host.Errors); }
+
+	protected static void Start()
+	{
+		SceneManager.LoadScene("startScene");
+		Host.Frames(3);
+	}
+
+	protected static string Run(params string[] lines) { return string.Concat(lines.Select(Play.Run)); }
+	protected static string Show(string path = null) { return Play.Show(path); }
+	protected static GameObject Find(string path) { return Play.Find(path); }
+	protected static T Get<T>(string path) { return Find(path).GetComponent<T>(); }
+	protected static GlobalManager Global { get { return GlobalManager.Instance; } }
+	protected static Regeneration Lives { get { return Global.profileManager.GetComponent<Regeneration>(); } }
+}
