@@ -138,7 +138,7 @@ public class GolfyGameManager : MonoBehaviour, IGameManager {
 
 		if(sessionData.levelNum == PlayerProfile.CurrentLevel){
 			PlayerProfile.CurrentLevel ++;
-			GlobalManager.Instance.gameFlow.mainMenu.GetComponentInChildren<LevelSelectMap>().LevelChanged();
+			GlobalManager.Instance.gameFlow.mainMenu.GetComponentInChildren<LevelSelectMap>(true).LevelChanged();
 			GlobalManager.Instance.backend.UpdateProgress();
 			PlayerProfile.Save();
 		}

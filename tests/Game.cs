@@ -19,6 +19,10 @@ public abstract class Game : IDisposable
 		GameUp.Client.Reset();
 		GlobalManager.Instance = null;
 		GameManager.Instance = null;
+		UnityEngine.Analytics.Analytics.events.Clear();
+		Assets.SimpleAndroidNotifications.NotificationManager.Scheduled.Clear();
+		UnityEngine.Advertisements.Advertisement.showResult = UnityEngine.Advertisements.ShowResult.Finished;
+		UnityEngine.Advertisements.Advertisement.isInitialized = false;
 		Scenes.Register();
 	}
 

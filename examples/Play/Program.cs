@@ -26,7 +26,7 @@ public static class Play
 			if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
 			Console.WriteLine("> " + line.Trim());
 			try { Console.Write(Run(line)); }
-			catch (Exception e) { Console.WriteLine("! " + e.Message); }
+			catch (Exception e) { Console.WriteLine("! " + (Environment.GetEnvironmentVariable("PLAY_TRACE") != null ? e.ToString() : e.Message)); }
 		}
 	}
 
@@ -65,16 +65,19 @@ public static class Play
 		return string.Concat(Host.Errors.Skip(errors).Select(e => "! " + e.Split('\n')[0] + "\n"));
 	}
 
+	// A path from a root; "Name#N" is the N-th child of that name, from 0.
 	public static GameObject Find(string path)
 	{
-		string[] parts = path.Split(new[] { '/' }, 2);
-		foreach (GameObject root in Host.Roots())
-			if (root.name == parts[0])
-			{
-				Transform t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
-				if (t != null) return t.gameObject;
-			}
-		throw new Exception("no object at " + path);
+		IEnumerable<Transform> level = Host.Roots().Select(g => g.transform);
+		Transform found = null;
+		foreach (string part in path.Split('/'))
+		{
+			string[] p = part.Split('#');
+			found = level.Where(t => t.name == p[0]).Skip(p.Length > 1 ? int.Parse(p[1]) : 0).FirstOrDefault();
+			if (found == null) throw new Exception("no object at " + path);
+			level = found.Cast<Transform>();
+		}
+		return found.gameObject;
 	}
 
 	static void Click(string path)
@@ -105,7 +108,7 @@ public static class Play
 		StringBuilder sb = new StringBuilder();
 		IEnumerable<GameObject> roots = path == null ? Host.Roots() : new[] { Find(path) };
 		foreach (GameObject root in roots) Show(root, path == null ? root.name : path, sb);
-		foreach (string gui in Host.GuiDrawn) sb.Append("  gui " + gui + "\n");
+		if (path == null) foreach (string gui in Host.GuiDrawn) sb.Append("gui " + gui + "\n");
 		return sb.ToString();
 	}
 
@@ -127,6 +130,7 @@ public static class Play
 		if (button != null) parts.Add(button.interactable ? "[button]" : "[locked]");
 		Image image = go.GetComponent<Image>();
 		if (image != null && image.sprite != null && go.GetComponent<FacebookImage>() == null) parts.Add("(picture)");
+		if (go.GetComponent<Rigidbody>() != null || go.GetComponent<Camera>() != null) parts.Add("at " + go.transform.position);
 		if (parts.Count > 0) sb.Append(path + " " + string.Join(" ", parts) + "\n");
 		foreach (Transform child in go.transform) Show(child.gameObject, path + "/" + child.name, sb);
 	}

@@ -220,7 +220,7 @@ public static class Scenes
 		Btn(flow.endMenu.transform, "btn_retry", gm.Retry, 0, -100);
 		Btn(flow.endMenu.transform, "btn_menu", gm.GoToMainMenu, 0, -200);
 
-		flow.settingsMenu = MenuOf(f, "SettingsMenu", false);
+		flow.settingsMenu = MenuOf(f, "SettingsMenu", true);
 		Transform settings = flow.settingsMenu.transform;
 		SoundToggle(settings, "btn_sound", gm.SwitchSound, 300);
 		SoundToggle(settings, "btn_music", gm.SwitchMusic, 200);
@@ -503,7 +503,7 @@ public static class Scenes
 		Player player = ball.AddComponent<Player>();
 		player.rb = ball.AddComponent<Rigidbody>();
 		player.rb.useGravity = false;
-		player.rb.drag = 1.5f;
+		player.rb.drag = 2f;
 		ball.AddComponent<SphereCollider>();
 		player.arrow = Shape("Arrow", ball.transform, Mesh.CreateQuad(), Vector3.zero, Vector3.one);
 		player.arrowRenderer = player.arrow.GetComponent<Renderer>();
@@ -522,13 +522,13 @@ public static class Scenes
 		area.center = new Vector3(0, -1, 4);
 		area.size = new Vector3(12, 0.5f, 14);
 
-		GameObject hole = Shape("Hole", root.transform, Mesh.CreateCube(), new Vector3(0, 0, 4), new Vector3(0.4f, 0.1f, 0.4f));
+		GameObject hole = Shape("Hole", root.transform, Mesh.CreateCube(), new Vector3(0, 0, 2.5f), new Vector3(0.4f, 0.1f, 0.4f));
 		hole.AddComponent<HoleTrigger>();
 		hole.AddComponent<BoxCollider>().isTrigger = true;
 		hole.AddComponent<MeshModifier>();
 		for (int i = 0; i < 2; i++)
 		{
-			GameObject gem = Shape("Gem" + i, root.transform, Mesh.CreateCube(), new Vector3(0, 0.1f, 1.5f + i), Vector3.one * 0.2f);
+			GameObject gem = Shape("Gem" + i, root.transform, Mesh.CreateCube(), new Vector3(0, 0.1f, 1.2f + i * 0.6f), Vector3.one * 0.2f);
 			gem.AddComponent<Pickup>().value = 1;
 			gem.AddComponent<BoxCollider>().isTrigger = true;
 		}
