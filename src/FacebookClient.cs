@@ -151,9 +151,11 @@ public class FacebookClient : MonoBehaviour
 		});
 	}
 
-	// Answers friends' asks with a life each.
+	// Answers friends' asks with a life each; the asks answered are deleted, so ReadRequests doesn't bring them back.
 	public void SendHelp(List<string> ids)
 	{
+		lifeRequests.FindAll(r => ids.Contains(r.userId)).ForEach(r => FB.API(r.id, HttpMethod.DELETE, null));
+		lifeRequests.RemoveAll(r => ids.Contains(r.userId));
 		SendLivesToMany(ids);
 	}
 

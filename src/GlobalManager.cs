@@ -172,11 +172,11 @@ public class GlobalManager : MonoBehaviour
 
 	public void UpdateSoundButtons()
 	{
-		gameFlow.pauseMenu.transform.Find("btn_sound").gameObject.GetComponentInChildren<CustomToggleController>().ToggleOn(PlayerProfile.data.sound);
-		gameFlow.pauseMenu.transform.Find("btn_music").gameObject.GetComponentInChildren<CustomToggleController>().ToggleOn(PlayerProfile.data.music);
+		gameFlow.pauseMenu.transform.Find("btn_sound").gameObject.GetComponentInChildren<CustomToggleController>(true).ToggleOn(PlayerProfile.data.sound);
+		gameFlow.pauseMenu.transform.Find("btn_music").gameObject.GetComponentInChildren<CustomToggleController>(true).ToggleOn(PlayerProfile.data.music);
 
-		gameFlow.settingsMenu.transform.Find("btn_sound").gameObject.GetComponentInChildren<CustomToggleController>().ToggleOn(PlayerProfile.data.sound);
-		gameFlow.settingsMenu.transform.Find("btn_music").gameObject.GetComponentInChildren<CustomToggleController>().ToggleOn(PlayerProfile.data.music);
+		gameFlow.settingsMenu.transform.Find("btn_sound").gameObject.GetComponentInChildren<CustomToggleController>(true).ToggleOn(PlayerProfile.data.sound);
+		gameFlow.settingsMenu.transform.Find("btn_music").gameObject.GetComponentInChildren<CustomToggleController>(true).ToggleOn(PlayerProfile.data.music);
 	}
 
 	public void LoggedOut()
@@ -221,7 +221,7 @@ public class GlobalManager : MonoBehaviour
 
 		gameFlow.mainMenu.transform.Find("HudBottom/btn_facebook").gameObject.SetActive(false);
 
-		gameFlow.mainMenu.transform.Find("HudBottom/btn_inbox").gameObject.SetActive(false);
+		gameFlow.mainMenu.transform.Find("HudBottom/btn_inbox").gameObject.SetActive(true);
 	}
 
 	void Update()

@@ -150,7 +150,7 @@ public class ObstacleGenerator : MonoBehaviour {
         if (!GameManager.Instance.IsPaused()) {
             if (bonusMode) {
                 bonusTimer.Update();
-                if (bonusTimer.running && bonusTimer.percentage >= 0.999f) {
+                if (bonusTimer.percentage >= 0.999f) {
                     bonusTimer.Stop();
                     ExitBonusMode();
                 }

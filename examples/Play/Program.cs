@@ -65,7 +65,7 @@ public static class Play
 		return string.Concat(Host.Errors.Skip(errors).Select(e => "! " + e.Split('\n')[0] + "\n"));
 	}
 
-	// A path from a root; "Name#N" is the N-th child of that name, from 0.
+	// A path from a root; "Name#N" is the N-th child of that name, from 0; "_" stands for a space in a name.
 	public static GameObject Find(string path)
 	{
 		IEnumerable<Transform> level = Host.Roots().Select(g => g.transform);
@@ -73,15 +73,18 @@ public static class Play
 		foreach (string part in path.Split('/'))
 		{
 			string[] p = part.Split('#');
-			found = level.Where(t => t.name == p[0]).Skip(p.Length > 1 ? int.Parse(p[1]) : 0).FirstOrDefault();
+			found = level.Where(t => t.name == p[0] || t.name.Replace(' ', '_') == p[0]).Skip(p.Length > 1 ? int.Parse(p[1]) : 0).FirstOrDefault();
 			if (found == null) throw new Exception("no object at " + path);
 			level = found.Cast<Transform>();
 		}
 		return found.gameObject;
 	}
 
+	// A Button is pressed; a Toggle flips, as a click on it does.
 	static void Click(string path)
 	{
+		Toggle toggle = Find(path).GetComponent<Toggle>();
+		if (toggle != null && toggle.gameObject.activeInHierarchy && toggle.interactable) { toggle.isOn = !toggle.isOn; return; }
 		Button button = Find(path).GetComponent<Button>();
 		if (button == null || !button.gameObject.activeInHierarchy || !button.interactable) throw new Exception(path + " can't be pressed");
 		button.Press();

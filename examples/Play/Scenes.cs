@@ -573,14 +573,18 @@ public static class Scenes
 
 		GameObject portal = Obj("Portal", level);
 		portal.transform.localPosition = new Vector3(-3, 0.1f, 6);
-		portal.AddComponent<Portal>();
-		GameObject exit = portal.transform.Find("Exit").gameObject;
-		exit.transform.localPosition = new Vector3(6, 0, 0);
-		foreach (PortalGateway gate in portal.GetComponentsInChildren<PortalGateway>())
+		// The gateways saved in the scene, unscaled doors with a quad collider; Portal.OnValidate finds
+		// them by name and joins them once the scene is built.
+		foreach (string side in new[] { "Entry", "Exit" })
 		{
-			gate.gameObject.AddComponent<MeshCollider>().isTrigger = true;
-			gate.exitParticles = new List<ParticleSystem> { Particles("Flash", gate.transform) };
+			GameObject gate = Obj(side, portal.transform);
+			gate.transform.localPosition = side == "Exit" ? new Vector3(6, 0, 0) : Vector3.zero;
+			MeshCollider door = gate.AddComponent<MeshCollider>();
+			door.sharedMesh = Mesh.CreateQuad();
+			door.isTrigger = true;
+			gate.AddComponent<PortalGateway>().exitParticles = new List<ParticleSystem> { Particles("Flash", gate.transform) };
 		}
+		portal.AddComponent<Portal>();
 
 		GameObject blocker = Shape("PopupBlocker", level, Mesh.CreateCube(), new Vector3(1.5f, 0.1f, 5), Vector3.one * 0.5f);
 		blocker.AddComponent<BoxCollider>();
@@ -664,7 +668,7 @@ public static class Scenes
 		manager.config = Config(0.6f, 2, normal);
 		manager.difficultyLevels = new List<DifficultyLevel>
 		{
-			new DifficultyLevel { config = Config(0.6f, 2, normal), jumpsNeeded = 0 },
+			new DifficultyLevel { config = Config(0.5f, 2, normal), jumpsNeeded = 0 },
 			new DifficultyLevel { config = Config(0.6f, 2, normal, spiked), jumpsNeeded = 10 },
 			new DifficultyLevel { config = Config(0.8f, 2.5f, normal, spiked), jumpsNeeded = 30 },
 		};
@@ -686,7 +690,7 @@ public static class Scenes
 		});
 
 		GameObject ballRoot = Obj("BallRoot");
-		ballRoot.transform.position = new Vector3(0, 0.5f, 0);
+		ballRoot.transform.position = new Vector3(0, 1, 0);
 		GameObject ball = Obj("Player", ballRoot.transform);
 		ball.layer = LayerMask.NameToLayer("Player");
 		HoloHop.Player player = manager.player = ball.AddComponent<HoloHop.Player>();
@@ -706,7 +710,7 @@ public static class Scenes
 	static GameConfig Config(float spacing, float size, params GameObject[] prefabs)
 	{
 		GameConfig c = ScriptableObject.CreateInstance<GameConfig>();
-		c.ballGravity = 20;
+		c.ballGravity = 10;
 		c.ballJumpNormal = 8;
 		c.ballJumpBouncy = 10;
 		c.ballSize = 0.5f;

@@ -492,7 +492,8 @@ namespace UnityEngine
 		public static void Label(string text, params GUILayoutOption[] options) { drawing.Add(text); lastLabel = text; }
 		public static string TextField(string text, params GUILayoutOption[] options)
 		{
-			if (pressed != null && pressed == lastLabel && typed != null) { text = typed; pressUsed = true; }
+			// The label is matched without its surrounding spaces (the example's commands cannot type a trailing one).
+			if (pressed != null && lastLabel != null && pressed.Trim() == lastLabel.Trim() && typed != null) { text = typed; pressUsed = true; }
 			drawing.Add("{" + text + "}");
 			return text;
 		}

@@ -112,16 +112,22 @@ namespace UnityEngine
 
 	public class WWW : CustomYieldInstruction, IDisposable
 	{
-		static readonly HttpClient client = new HttpClient();
+		// A client per request, made when the WWW is, so that the proxy named by HTTP_PROXY then is used.
+		static HttpClient Client()
+		{
+			string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY") ?? Environment.GetEnvironmentVariable("http_proxy");
+			return proxy == null ? new HttpClient() : new HttpClient(new HttpClientHandler { Proxy = new System.Net.WebProxy(proxy) });
+		}
 		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
 		string err;
 		byte[] data = new byte[0];
 
-		public WWW(string url) { Task.Run(() => Fetch(url)); }
+		public WWW(string url) { HttpClient client = Client(); Task.Run(() => Fetch(url, client)); }
 
-		async Task Fetch(string url)
+		async Task Fetch(string url, HttpClient client)
 		{
+			using (client)
 			try
 			{
 				if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) data = File.ReadAllBytes(new Uri(url).LocalPath);
