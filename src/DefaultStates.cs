@@ -32,11 +32,6 @@ public static class DefaultStates
 			// The main menu is the bottom of the stack, so the back button never leaves it for a
 			// menu left over from the game.
 			menuManager.Pop(true);
-			// The menus start shown under the flow: only the main menu stays.
-			foreach (Menu menu in flow.GetComponentsInChildren<Menu>(true))
-			{
-				menu.SetVisible(false);
-			}
 			menuManager.Push(flow.mainMenu);
 		}
 	}

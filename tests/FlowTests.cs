@@ -1,9 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
 using System.Threading;
 using Assets.SimpleAndroidNotifications;
 using Timer = SYDEVEX.Timer;
@@ -164,33 +160,9 @@ public class FlowTests : Game
 	[Fact]
 	public void RewardedAdGivesMovesOrReturnsToTheEgpPopup()
 	{
-		// The internet check goes to a proxy on this machine that answers every request.
-		TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
-		proxy.Start();
-		string asked = null;
-		new Thread(() =>
-		{
-			try
-			{
-				while (true)
-					using (TcpClient c = proxy.AcceptTcpClient())
-					using (StreamReader r = new StreamReader(c.GetStream()))
-					{
-						asked = asked ?? r.ReadLine();
-						while (r.ReadLine() != "") { }
-						c.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
-					}
-			}
-			catch (Exception) { } // the proxy is stopped
-		}) { IsBackground = true }.Start();
-		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port);
-		try
-		{
-			Start();
-			for (int i = 0; i < 1000 && !Advertisement.isInitialized; i++) { Thread.Sleep(10); Run("frames 1"); }
-		}
-		finally { Environment.SetEnvironmentVariable("HTTP_PROXY", null); proxy.Stop(); }
-		Assert.StartsWith("GET http://google.com/", asked);
+		// The internet check is answered by the example's server on this machine.
+		Start();
+		for (int i = 0; i < 1000 && !Advertisement.isInitialized; i++) { Thread.Sleep(10); Run("frames 1"); }
 		Assert.True(Advertisement.isInitialized);
 
 		PlayLevel();

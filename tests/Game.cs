@@ -24,6 +24,7 @@ public abstract class Game : IDisposable
 		UnityEngine.Advertisements.Advertisement.showResult = UnityEngine.Advertisements.ShowResult.Finished;
 		UnityEngine.Advertisements.Advertisement.isInitialized = false;
 		Scenes.Register();
+		Play.LocalInternet();
 	}
 
 	public void Dispose() { Assert.Empty(Host.Errors); }

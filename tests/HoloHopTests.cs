@@ -28,9 +28,9 @@ public class HoloHopTests : Game
 
 	// A player watching the screen: holds the mouse while the next solid platform without raised
 	// spikes is still ahead of the ball, and after a fall revives on a safe platform.
-	static void Play(Func<bool> until)
+	static void PlayUntil(Func<bool> done)
 	{
-		for (int i = 0; i < 2400 && !until(); i++)
+		for (int i = 0; i < 2400 && !done(); i++)
 		{
 			if (Manager.IsPaused()) { Run("up 900 300", "key S", "send GameManager Resume"); continue; }
 			ObstacleConfig next = Platforms().FirstOrDefault(c => c.obstacleType != ObstacleType.Safe && c.GetComponent<Collider>().enabled
@@ -69,7 +69,7 @@ public class HoloHopTests : Game
 		Assert.Contains("ScoreText/Text \"10\"", Show());
 
 		ParticleSystem collect = Manager.player.collectEffect;
-		Play(() => Manager.ScoreMultiplier == 2 && collect.isPlaying);
+		PlayUntil(() => Manager.ScoreMultiplier == 2 && collect.isPlaying);
 		Assert.Equal(2, Manager.ScoreMultiplier);
 		Assert.True(collect.isPlaying);
 		Assert.True(Manager.currentDifficulty > 5 && Manager.Score > 100);

@@ -3,9 +3,13 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using Facebook.Unity;
 using TMPro;
 using UnityEngine;
@@ -17,6 +21,7 @@ public static class Play
 {
 	public static void Main(string[] args)
 	{
+		LocalInternet();
 		Scenes.Register();
 		SceneManager.LoadScene("startScene");
 		Host.Frame();
@@ -28,6 +33,25 @@ public static class Play
 			try { Console.Write(Run(line)); }
 			catch (Exception e) { Console.WriteLine("! " + (Environment.GetEnvironmentVariable("PLAY_TRACE") != null ? e.ToString() : e.Message)); }
 		}
+	}
+
+	// The game's internet check asks a fixed address: a server on this machine answers in its place.
+	public static void LocalInternet()
+	{
+		if (Environment.GetEnvironmentVariable("HTTP_PROXY") != null) return;
+		TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+		server.Start();
+		new Thread(() =>
+		{
+			while (true)
+				using (TcpClient c = server.AcceptTcpClient())
+				using (StreamReader r = new StreamReader(c.GetStream()))
+				{
+					while (!string.IsNullOrEmpty(r.ReadLine())) { }
+					c.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+				}
+		}) { IsBackground = true }.Start();
+		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
 	}
 
 	static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }

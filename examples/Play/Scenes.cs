@@ -170,7 +170,7 @@ public static class Scenes
 		gemsPanel.gemsText = Label(gemsPanelObj.transform, "Gems");
 		gemsPanel.gemsText.gameObject.AddComponent<Animator>();
 
-		// The flow starts inactive with every menu under it shown; GlobalManager wakes it.
+		// The flow starts inactive, and under it only the main menu is shown; GlobalManager wakes it.
 		GameObject flowObj = UI("Flow", ui, 0, 0, 1080, 1920);
 		Flow flow = gm.gameFlow = flowObj.AddComponent<Flow>();
 		flow.gemsPanel = gemsPanelObj;
@@ -378,6 +378,7 @@ public static class Scenes
 		Label(flow.loadingScreen.transform, "Text", "Loading...");
 		flow.inviteFriends = MenuOf(f, "InviteFriends", true);
 		Btn(flow.inviteFriends.transform, "btn_back", gm._menuManager.GoBack, 0, -800);
+		foreach (Menu menu in flowObj.GetComponentsInChildren<Menu>()) menu.gameObject.SetActive(menu == flow.mainMenu);
 		flowObj.SetActive(false);
 
 		// The Facebook SDK's Pay example menu.
