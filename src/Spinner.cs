@@ -158,7 +158,7 @@ public class Spinner : MonoBehaviour
     {
         //Weighted value i is section i; the wheel ends turned back by the section's angle
         targetReward = weightedRand.GetValue();
-        targetAngle = 360.0f * 30 - (360.0f * 30 - targetReward * 360.0f / sections) / spinCurve.Evaluate(1.0f);
+        targetAngle = targetReward * 360.0f / sections;
 
         SpinnerRewards reward = rewards[targetReward];
         if(reward.rewardType == SpinnerRewards.RewardType.Skin){

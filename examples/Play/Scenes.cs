@@ -131,7 +131,6 @@ public static class Scenes
 
 		// The managers come first, as the project's execution order runs GlobalManager before the rest.
 		GameObject managers = Obj("GlobalManager");
-		managers.transform.SetAsFirstSibling();
 		GlobalManager gm = managers.AddComponent<GlobalManager>();
 		gm.facebookClient = managers.AddComponent<FacebookClient>();
 		gm.backend = managers.AddComponent<HeroicBackend>();

@@ -4,20 +4,18 @@ using UnityEngine.Rendering;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3 }
 
 	public class Camera : Behaviour
 	{
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public int cullingMask = -1;
 		public RenderTexture targetTexture;
-		public float depth;
 		float fixedAspect = -1f;
 		List<CameraEvent> bufferEvents = new List<CameraEvent>();
 		List<CommandBuffer> buffers = new List<CommandBuffer>();
@@ -75,6 +73,5 @@ namespace UnityEngine
 			for (int i = 0; i < buffers.Count; i++) if (bufferEvents[i] == evt) found.Add(buffers[i]);
 			return found.ToArray();
 		}
-		public int commandBufferCount { get { return buffers.Count; } }
 	}
 }

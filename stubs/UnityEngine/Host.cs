@@ -44,8 +44,6 @@ namespace UnityEngine
 
 		public static void RegisterScene(string name, Action build) { if (!builders.ContainsKey(name)) buildOrder.Add(name); builders[name] = build; }
 		internal static string SceneName(int index) { return buildOrder[index]; }
-		internal static int BuildIndex(string name) { return buildOrder.IndexOf(name); }
-		internal static bool HasScene(string name) { return builders.ContainsKey(name); }
 
 		// A prefab: an object tree outside any scene, which gets no messages. OnValidate runs once it is built.
 		public static GameObject Prefab(string name, Action<GameObject> build, params Type[] components)
@@ -98,7 +96,7 @@ namespace UnityEngine
 			if (phase == 0) { Input.mouseDown = true; Input.mouseHeld = true; }
 			else if (phase == 2) { Input.mouseUp = true; Input.mouseHeld = false; }
 		}
-		public static void Touches(params Vector2[] points) { Input.touches = points.Select((p, i) => new Touch { position = p, fingerId = i, phase = TouchPhase.Moved }).ToArray(); }
+		public static void Touches(params Vector2[] points) { Input.touches0 = points.Select(p => new Touch { position = p }).ToArray(); }
 		public static void Gui(string label, string text = null) { GUILayout.Press(label, text); }
 		public static IEnumerable<string> GuiDrawn { get { return GUILayout.drawn; } }
 		public static void ApplicationPause(bool paused) { foreach (Behaviour b in LiveBehaviours()) if (b.isActiveAndEnabled) Send(b, "OnApplicationPause", paused); }
@@ -225,7 +223,7 @@ namespace UnityEngine
 		static void LoadNow(string name, LoadSceneMode mode)
 		{
 			if (mode == LoadSceneMode.Single) foreach (SceneData s in loaded.ToList()) UnloadNow(s);
-			SceneData data = new SceneData { name = name, buildIndex = BuildIndex(name) };
+			SceneData data = new SceneData { name = name };
 			loaded.Add(data);
 			if (mode == LoadSceneMode.Single || active == null) active = data;
 			building = data;
@@ -239,7 +237,7 @@ namespace UnityEngine
 		internal static AsyncOperation QueueUnload(SceneData data)
 		{
 			AsyncOperation op = new AsyncOperation();
-			pendingScenes.Add(() => { UnloadNow(data); op.isDone = true; op.progress = 1; });
+			pendingScenes.Add(() => { UnloadNow(data); op.isDone = true; });
 			return op;
 		}
 		static void UnloadNow(SceneData data)
@@ -258,15 +256,11 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, root = routine };
+			Coroutine c = new Coroutine { owner = owner };
 			c.stack.Push(routine);
 			Step(c);
 			if (!c.done) coroutines.Add(c);
 			return c;
-		}
-		internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-		{
-			foreach (Coroutine c in coroutines.Where(r => r.owner == owner && (routine == null || r.root == routine))) c.done = true;
 		}
 		static void Step(Coroutine c)
 		{
@@ -314,7 +308,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
-		internal IEnumerator root;
 		internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waiting;
 		internal int frame;
@@ -333,8 +326,6 @@ namespace UnityEngine
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
-		public float progress { get; internal set; }
-		public bool allowSceneActivation = true;
 	}
 
 	public static class Time
@@ -343,16 +334,12 @@ namespace UnityEngine
 		static bool inFixed;
 		public static float time { get; private set; }
 		public static float fixedTime { get; private set; }
-		public static float unscaledTime { get { return time; } }
 		public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
 		public static float unscaledDeltaTime { get { return frameDelta; } }
-		public static float smoothDeltaTime { get { return frameDelta; } }
 		public static float fixedDeltaTime = 0.02f;
 		public static float maximumDeltaTime = 1f / 3f;
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get { return time; } }
-		public static float timeSinceLevelLoad { get { return time; } }
 		internal static void Advance(float dt) { frameDelta = Mathf.Min(dt, maximumDeltaTime) * timeScale; time += frameDelta; frameCount++; }
 		internal static void BeginFixed() { inFixed = true; fixedTime += fixedDeltaTime; }
 		internal static void EndFixed() { inFixed = false; }
@@ -361,18 +348,11 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-		UpArrow = 273, DownArrow, RightArrow, LeftArrow, Mouse0 = 323
+		Escape = 27, B = 98, D = 100, O = 111, Q = 113, S = 115, T = 116, X = 120, Z = 122
 	}
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
 		public Vector2 position;
-		public Vector2 deltaPosition;
-		public int fingerId;
-		public TouchPhase phase;
 	}
 
 	public static class Input
@@ -383,26 +363,22 @@ namespace UnityEngine
 		public static Vector3 mousePosition;
 		public static bool multiTouchEnabled = true;
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static bool GetMouseButton(int button) { return button == 0 && (mouseHeld || mouseUp); }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-		public static Touch[] touches { get { return touches0; } internal set { touches0 = value; } }
 		public static int touchCount { get { return touches0.Length; } }
 		public static Touch GetTouch(int index) { return touches0[index]; }
 		internal static void EndFrame() { keysDown.Clear(); mouseDown = mouseUp = false; touches0 = new Touch[0]; }
 	}
 
-	public sealed class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+	public sealed class SleepTimeout { public const int NeverSleep = -1; }
 	public static class Screen
 	{
 		public static int width = 1080;
 		public static int height = 1920;
 		public static float dpi = 160;
 		public static int sleepTimeout;
-		public static bool fullScreen = true;
-		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
+		public static void SetResolution(int w, int h, bool full) { width = w; height = h; }
 	}
 
 	public static class Application
@@ -425,10 +401,8 @@ namespace UnityEngine
 	{
 		class Logger : ILogger { public bool logEnabled { get; set; } = true; }
 		public static ILogger logger { get; } = new Logger();
-		public static ILogger unityLogger { get { return logger; } }
 		public static bool isDebugBuild { get { return false; } }
 		public static void Log(object message) { if (logger.logEnabled) Host.Log.Add(message + ""); }
-		public static void LogWarning(object message) { Log(message); }
 		public static void LogError(object message) { Host.Errors.Add(message + ""); Console.Error.WriteLine("Error: " + message); }
 		public static void LogException(Exception e) { LogError(e); }
 	}
@@ -452,13 +426,8 @@ namespace UnityEngine
 		public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Prefs)); }
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
-		public static void DeleteAll() { Prefs.Clear(); Save(); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static string GetString(string key, string defaultValue = "") { return Prefs.TryGetValue(key, out string v) ? v : defaultValue; }
-		public static void SetInt(string key, int value) { Set(key, value.ToString()); }
-		public static int GetInt(string key, int defaultValue = 0) { return Prefs.TryGetValue(key, out string v) && int.TryParse(v, out int i) ? i : defaultValue; }
-		public static void SetFloat(string key, float value) { Set(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
-		public static float GetFloat(string key, float defaultValue = 0) { return Prefs.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float f) ? f : defaultValue; }
 	}
 
 	// Public fields of [Serializable] structs and classes, as Unity's JsonUtility writes them.
@@ -467,7 +436,6 @@ namespace UnityEngine
 		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
 		public static string ToJson(object obj, bool prettyPrint = false) { return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options); }
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
-		public static object FromJson(string json, Type type) { return JsonSerializer.Deserialize(json, type, options); }
 	}
 
 	// IMGUI: a button is pressed, or a field typed into, by the host; what was drawn is kept.
@@ -509,7 +477,6 @@ namespace UnityEngine.SceneManagement
 	internal class SceneData
 	{
 		public string name;
-		public int buildIndex;
 		public bool loaded;
 	}
 
@@ -517,26 +484,16 @@ namespace UnityEngine.SceneManagement
 	{
 		internal SceneData data;
 		internal bool IsLive { get { return data != null && data.loaded; } }
-		public string name { get { return data == null ? null : data.name; } }
 		public bool isLoaded { get { return IsLive; } }
-		public int buildIndex { get { return data == null ? -1 : data.buildIndex; } }
 		public bool IsValid() { return data != null; }
 		public int rootCount { get { return data == null ? 0 : GetRootGameObjects().Length; } }
 		public GameObject[] GetRootGameObjects() { SceneData d = data; return Host.Roots().Concat(Host.LiveObjects()).Distinct().Where(g => g.sceneRef.data == d && g.transform.parent == null).ToArray(); }
-		public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
-		public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
-		public override bool Equals(object o) { return o is Scene s && s.data == data; }
-		public override int GetHashCode() { return data == null ? 0 : data.GetHashCode(); }
 	}
 
 	public enum LoadSceneMode { Single, Additive }
 
 	public static class SceneManager
 	{
-		public static int sceneCount { get { return Host.loaded.Count; } }
-		public static Scene GetActiveScene() { return new Scene { data = Host.active }; }
-		public static bool SetActiveScene(Scene scene) { if (!scene.isLoaded) return false; Host.active = scene.data; return true; }
-		public static Scene GetSceneAt(int index) { return new Scene { data = Host.loaded[index] }; }
 		public static Scene GetSceneByName(string name) { return new Scene { data = Host.loaded.FirstOrDefault(s => s.name == name) }; }
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Host.QueueLoad(sceneName, mode); }
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Host.QueueLoad(Host.SceneName(sceneBuildIndex), mode); }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -12,12 +11,10 @@ namespace UnityEngine
 {
 	public struct AnimatorStateInfo
 	{
-		string state;
 		float len, time;
-		internal AnimatorStateInfo(string state, float length, float normalizedTime) { this.state = state; len = length; time = normalizedTime; }
+		internal AnimatorStateInfo(float length, float normalizedTime) { len = length; time = normalizedTime; }
 		public float length { get { return len; } }
 		public float normalizedTime { get { return time; } }
-		public bool IsName(string name) { return name == state || name == "Base Layer." + state; }
 	}
 
 	public class Animator : Behaviour
@@ -35,7 +32,7 @@ namespace UnityEngine
 			time = float.IsNegativeInfinity(normalizedTime) ? (stateName == state ? time : 0f) : normalizedTime;
 			state = stateName;
 		}
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(state, stateLength, time); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(stateLength, time); }
 
 		// As Unity, an animator starts over in its default state when it is enabled again.
 		void OnEnable() { state = ""; time = 0f; }
@@ -48,8 +45,7 @@ namespace UnityEngine
 	{
 		public struct MinMaxCurve
 		{
-			public float constant;
-			public MinMaxCurve(float constant) { this.constant = constant; }
+			public MinMaxCurve(float constant) { }
 		}
 
 		public struct EmissionModule
@@ -62,7 +58,6 @@ namespace UnityEngine
 		MinMaxCurve rate = new MinMaxCurve(10f);
 
 		public bool isPlaying { get { return playing; } }
-		public bool isStopped { get { return !playing; } }
 		public EmissionModule emission { get { return new EmissionModule { system = this }; } }
 
 		public void Play(bool withChildren = true)
@@ -87,11 +82,9 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public bool loop;
 		// Stand-in only: every clip played (Play and PlayOneShot), in order.
 		public List<AudioClip> played = new List<AudioClip>();
-		public AudioClip lastPlayed { get { return played.Count > 0 ? played[played.Count - 1] : null; } }
 		bool playing;
 		float time;
 
@@ -142,12 +135,8 @@ namespace UnityEngine
 			done = true;
 		}
 
-		public bool isDone { get { return done; } }
 		public override bool keepWaiting { get { return !done; } }
 		public string error { get { return err; } }
-		public byte[] bytes { get { return data; } }
-		public string text { get { return Encoding.UTF8.GetString(data); } }
-		public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); t.LoadImage(data); return t; } }
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(data); }
 		public void Dispose() { cancel.Cancel(); }
 	}

@@ -28,8 +28,6 @@ namespace UnityEngine
 		public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])value.Clone(); } }
 		public Color[] colors { get { return (Color[])cols.Clone(); } set { cols = (Color[])value.Clone(); } }
 		public Vector2[] uv { get { return GetUV(0); } set { SetUV(0, value); } }
-		public Vector2[] uv2 { get { return GetUV(1); } set { SetUV(1, value); } }
-		public Vector2[] uv3 { get { return GetUV(2); } set { SetUV(2, value); } }
 		public Vector2[] uv4 { get { return GetUV(3); } set { SetUV(3, value); } }
 		Vector2[] GetUV(int c) { return System.Array.ConvertAll(uvs[c], v => new Vector2(v.x, v.y)); }
 		void SetUV(int c, IList<Vector2> v) { Vector4[] a = new Vector4[v.Count]; for (int i = 0; i < a.Length; i++) a[i] = new Vector4(v[i].x, v[i].y, 0, 0); uvs[c] = a; }
@@ -47,9 +45,7 @@ namespace UnityEngine
 		public void SetColors(List<Color> inColors) { cols = inColors.ToArray(); }
 		public void SetUVs(int channel, List<Vector2> uvs) { SetUV(channel, uvs); }
 		public void SetUVs(int channel, List<Vector3> uvs) { this.uvs[channel] = uvs.ConvertAll(v => new Vector4(v.x, v.y, v.z, 0)).ToArray(); }
-		public void SetUVs(int channel, List<Vector4> uvs) { this.uvs[channel] = uvs.ToArray(); }
 		public void SetTriangles(List<int> triangles, int submesh) { SetIndices(triangles.ToArray(), MeshTopology.Triangles, submesh); }
-		public void SetTriangles(int[] triangles, int submesh) { SetIndices(triangles, MeshTopology.Triangles, submesh); }
 		public void SetIndices(int[] indices, MeshTopology topology, int submesh)
 		{
 			while (subs.Count <= submesh) subs.Add(new int[0]);

@@ -6,8 +6,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
+	public enum QueryTriggerInteraction { UseGlobal, Collide }
 
 	public class Rigidbody : Component
 	{
@@ -18,10 +18,8 @@ namespace UnityEngine
 		public bool detectCollisions = true;
 		public float mass = 1;
 		public float drag;
-		public float angularDrag = 0.05f;
 		internal Vector3 force;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
 		{
 			if (isKinematic) return;
@@ -70,42 +68,27 @@ namespace UnityEngine
 
 	public struct ContactPoint
 	{
-		public Vector3 point;
 		public Vector3 normal;
-		public Collider thisCollider;
 		public Collider otherCollider;
 	}
 	public class Collision
 	{
-		public Collider collider;
-		public Rigidbody rigidbody;
-		public Vector3 relativeVelocity;
 		public ContactPoint[] contacts;
-		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
-		public Vector3 normal;
-		public float distance;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public Rigidbody rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
 	}
 
 	public struct JointMotor
 	{
 		public float targetVelocity;
-		public float force;
-		public bool freeSpin;
 	}
 	public class HingeJoint : Component
 	{
 		public JointMotor motor;
 		public bool useMotor;
 		public Vector3 axis = Vector3.right;
-		public Rigidbody connectedBody;
 	}
 
 	public static class Physics
@@ -187,11 +170,9 @@ namespace UnityEngine
 		{
 			float depth;
 			Vector3 n = Normal(self, other, out depth);
-			Rigidbody r = other.attachedRigidbody;
 			return new Collision
 			{
-				collider = other, rigidbody = r, relativeVelocity = r != null ? r.velocity : Vector3.zero,
-				contacts = new[] { new ContactPoint { point = other.bounds.ClosestPoint(self.bounds.center), normal = n, thisCollider = self, otherCollider = other } }
+				contacts = new[] { new ContactPoint { normal = n, otherCollider = other } }
 			};
 		}
 		static void Message(Collider c, string name, object arg)
@@ -234,7 +215,7 @@ namespace UnityEngine
 			{
 				float dist;
 				if (n >= results.Length || !Hits(c, layerMask, q) || !c.bounds.IntersectRay(ray, out dist) || dist > maxDistance) continue;
-				results[n++] = new RaycastHit { collider = c, distance = dist, point = ray.GetPoint(dist) };
+				results[n++] = new RaycastHit { collider = c };
 			}
 			return n;
 		}

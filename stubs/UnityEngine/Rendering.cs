@@ -16,10 +16,8 @@ namespace UnityEngine
 		{
 			return new PropertyStore { floats = new Dictionary<int, float>(floats), vectors = new Dictionary<int, Vector4>(vectors), textures = new Dictionary<int, Texture>(textures) };
 		}
-		internal bool Has(int id) { return floats.ContainsKey(id) || vectors.ContainsKey(id) || textures.ContainsKey(id); }
 		internal float F(int id) { float v; return floats.TryGetValue(id, out v) ? v : 0f; }
 		internal Vector4 V(int id) { Vector4 v; return vectors.TryGetValue(id, out v) ? v : new Vector4(); }
-		internal Texture T(int id) { Texture v; return textures.TryGetValue(id, out v) ? v : null; }
 	}
 
 	public class Shader : Object
@@ -40,12 +38,8 @@ namespace UnityEngine
 			if (!ids.TryGetValue(name, out id)) ids[name] = id = ids.Count + 1;
 			return id;
 		}
-		public static void SetGlobalFloat(string name, float value) { globals.floats[PropertyToID(name)] = value; }
 		public static void SetGlobalVector(string name, Vector4 value) { globals.vectors[PropertyToID(name)] = value; }
 		public static void SetGlobalTexture(string name, Texture value) { globals.textures[PropertyToID(name)] = value; }
-		public static float GetGlobalFloat(string name) { return globals.F(PropertyToID(name)); }
-		public static Vector4 GetGlobalVector(string name) { return globals.V(PropertyToID(name)); }
-		public static Texture GetGlobalTexture(string name) { return globals.T(PropertyToID(name)); }
 	}
 
 	public class Material : Object
@@ -58,58 +52,30 @@ namespace UnityEngine
 		public Material(Shader shader) { this.shader = shader; }
 		public Material(Material source) { shader = source.shader; renderQueue = source.renderQueue; props = source.props.Copy(); name = source.name; }
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-
-		public bool HasProperty(string name) { return props.Has(Shader.PropertyToID(name)); }
-		public bool HasProperty(int id) { return props.Has(id); }
-		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
 		public void SetColor(int id, Color value) { props.vectors[id] = new Vector4(value.r, value.g, value.b, value.a); }
-		public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
-		public void SetVector(int id, Vector4 value) { props.vectors[id] = value; }
 		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int id, float value) { props.floats[id] = value; }
-		public void SetInt(string name, int value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetInt(int id, int value) { SetFloat(id, value); }
 		public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
 		public void SetTexture(int id, Texture value) { props.textures[id] = value; }
-		public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
-		public Color GetColor(int id) { Vector4 v = props.V(id); return new Color(v.x, v.y, v.z, v.w); }
-		public Vector4 GetVector(string name) { return props.V(Shader.PropertyToID(name)); }
-		public Vector4 GetVector(int id) { return props.V(id); }
 		public float GetFloat(string name) { return props.F(Shader.PropertyToID(name)); }
-		public float GetFloat(int id) { return props.F(id); }
-		public int GetInt(string name) { return (int)props.F(Shader.PropertyToID(name)); }
-		public int GetInt(int id) { return (int)props.F(id); }
-		public Texture GetTexture(string name) { return props.T(Shader.PropertyToID(name)); }
-		public Texture GetTexture(int id) { return props.T(id); }
 	}
 
 	public class MaterialPropertyBlock
 	{
 		internal PropertyStore props = new PropertyStore();
 
-		public void Clear() { props = new PropertyStore(); }
 		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
 		public void SetColor(int id, Color value) { props.vectors[id] = new Vector4(value.r, value.g, value.b, value.a); }
 		public void SetVector(string name, Vector4 value) { SetVector(Shader.PropertyToID(name), value); }
 		public void SetVector(int id, Vector4 value) { props.vectors[id] = value; }
 		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int id, float value) { props.floats[id] = value; }
-		public void SetInt(string name, int value) { SetFloat(Shader.PropertyToID(name), value); }
-		public void SetInt(int id, int value) { SetFloat(id, value); }
 		public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
 		public void SetTexture(int id, Texture value) { props.textures[id] = value; }
 		public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
 		public Color GetColor(int id) { Vector4 v = props.V(id); return new Color(v.x, v.y, v.z, v.w); }
-		public Vector4 GetVector(string name) { return props.V(Shader.PropertyToID(name)); }
-		public Vector4 GetVector(int id) { return props.V(id); }
 		public float GetFloat(string name) { return props.F(Shader.PropertyToID(name)); }
-		public float GetFloat(int id) { return props.F(id); }
-		public int GetInt(string name) { return (int)props.F(Shader.PropertyToID(name)); }
-		public int GetInt(int id) { return (int)props.F(id); }
-		public Texture GetTexture(string name) { return props.T(Shader.PropertyToID(name)); }
-		public Texture GetTexture(int id) { return props.T(id); }
 	}
 
 	public class Renderer : Component
@@ -123,7 +89,6 @@ namespace UnityEngine
 			get { return mats.Length > 0 ? mats[0] : null; }
 			set { Material[] a = mats.Length > 0 ? (Material[])mats.Clone() : new Material[1]; a[0] = value; mats = a; }
 		}
-		public Material[] sharedMaterials { get { return (Material[])mats.Clone(); } set { mats = (Material[])value.Clone(); } }
 
 		// As Unity: the first get gives this renderer its own copy of the shared material.
 		public Material material
@@ -141,7 +106,7 @@ namespace UnityEngine
 				mats = a;
 				return (Material[])a.Clone();
 			}
-			set { sharedMaterials = value; }
+			set { mats = (Material[])value.Clone(); }
 		}
 		Material Instance(Material m) { return new Material(m) { name = m.name + " (Instance)", owner = this }; }
 
@@ -215,21 +180,16 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
-		public int depth;
-		public RenderTextureFormat format;
-
 		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { w = width; h = height; this.depth = depth; this.format = format; }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { w = width; h = height; }
 		public void DiscardContents() { }
-		public void Release() { }
 	}
 
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
 
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture }; }
 	}
 
 	public class TextMesh : Component
@@ -239,7 +199,6 @@ namespace UnityEngine
 
 	public static class Graphics
 	{
-		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { }
 	}
 
@@ -257,14 +216,12 @@ namespace UnityEngine.Rendering
 {
 	public enum BlendMode { Zero = 0, One = 1, SrcAlpha = 5, OneMinusSrcAlpha = 10 }
 	public enum CameraEvent { AfterImageEffects = 19 }
-	public enum BuiltinRenderTextureType { None = 0, CurrentActive = 1, CameraTarget = 2 }
+	public enum BuiltinRenderTextureType { CameraTarget = 2 }
 
 	public struct RenderTargetIdentifier
 	{
-		public BuiltinRenderTextureType type;
-		public Texture texture;
-		public static implicit operator RenderTargetIdentifier(BuiltinRenderTextureType type) { return new RenderTargetIdentifier { type = type }; }
-		public static implicit operator RenderTargetIdentifier(Texture tex) { return new RenderTargetIdentifier { texture = tex }; }
+		public static implicit operator RenderTargetIdentifier(BuiltinRenderTextureType type) { return new RenderTargetIdentifier(); }
+		public static implicit operator RenderTargetIdentifier(Texture tex) { return new RenderTargetIdentifier(); }
 	}
 
 	public class CommandBuffer

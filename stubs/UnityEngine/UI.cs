@@ -9,7 +9,7 @@ using UnityEngine.UI;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
 
 	// The GameObject needs a RectTransform (new GameObject(name, typeof(RectTransform))).
 	public sealed class Canvas : Behaviour
@@ -18,7 +18,6 @@ namespace UnityEngine
 
 		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
-		public float scaleFactor { get; set; } = 1f;
 
 		// Unity's canvas update before rendering: here, every dirty graphic rebuilds its mesh now.
 		public static void ForceUpdateCanvases()
@@ -64,7 +63,6 @@ namespace UnityEngine
 			return true;
 		}
 
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) { return RectangleContainsScreenPoint(rect, screenPoint, null); }
 		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
 		{
 			Vector2 local;
@@ -76,18 +74,12 @@ namespace UnityEngine
 	public struct UIVertex
 	{
 		public Vector3 position;
-		public Vector3 normal;
-		public Vector4 tangent;
 		public Color32 color;
-		public Vector2 uv0;
 		public Vector2 uv1;
-		public Vector2 uv2;
-		public Vector2 uv3;
 
 		public static UIVertex simpleVert = new UIVertex
 		{
-			position = Vector3.zero, normal = Vector3.back, tangent = new Vector4(1f, 0f, 0f, -1f),
-			color = new Color32(255, 255, 255, 255), uv0 = Vector2.zero, uv1 = Vector2.zero, uv2 = Vector2.zero, uv3 = Vector2.zero
+			position = Vector3.zero, color = new Color32(255, 255, 255, 255), uv1 = Vector2.zero
 		};
 	}
 }
@@ -101,29 +93,15 @@ namespace UnityEngine.UI
 
 		public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
 		public int currentVertCount { get { return m_Verts.Count; } }
-		public int currentIndexCount { get { return m_Indices.Count; } }
 
-		public void PopulateUIVertex(ref UIVertex vertex, int i) { vertex = m_Verts[i]; }
-		public void SetUIVertex(UIVertex vertex, int i) { m_Verts[i] = vertex; }
-
-		public void AddVert(UIVertex v) { m_Verts.Add(v); }
 		public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
 		{
 			UIVertex v = UIVertex.simpleVert;
 			v.position = position;
 			v.color = color;
-			v.uv0 = uv0;
 			m_Verts.Add(v);
 		}
 		public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
-
-		public void AddUIVertexQuad(UIVertex[] verts)
-		{
-			int start = currentVertCount;
-			for (int i = 0; i < 4; i++) AddVert(verts[i]);
-			AddTriangle(start, start + 1, start + 2);
-			AddTriangle(start + 2, start + 3, start);
-		}
 
 		// A flat triangle list: every three vertices make a triangle.
 		public void AddUIVertexTriangleStream(List<UIVertex> verts)
@@ -138,19 +116,6 @@ namespace UnityEngine.UI
 		{
 			stream.Clear();
 			foreach (int i in m_Indices) stream.Add(m_Verts[i]);
-		}
-
-		// Tangents are not kept: the stand-in Mesh has none.
-		public void FillMesh(Mesh mesh)
-		{
-			mesh.SetVertices(m_Verts.ConvertAll(v => v.position));
-			mesh.SetNormals(m_Verts.ConvertAll(v => v.normal));
-			mesh.SetColors(m_Verts.ConvertAll(v => (Color)v.color));
-			mesh.SetUVs(0, m_Verts.ConvertAll(v => v.uv0));
-			mesh.SetUVs(1, m_Verts.ConvertAll(v => v.uv1));
-			mesh.SetUVs(2, m_Verts.ConvertAll(v => v.uv2));
-			mesh.SetUVs(3, m_Verts.ConvertAll(v => v.uv3));
-			mesh.SetTriangles(m_Indices, 0);
 		}
 	}
 
@@ -261,7 +226,6 @@ namespace UnityEngine.UI
 	public class Text : MaskableGraphic
 	{
 		[SerializeField] protected string m_Text = string.Empty;
-		[SerializeField] int m_FontSize = 14;
 
 		public virtual string text
 		{
@@ -280,11 +244,6 @@ namespace UnityEngine.UI
 					SetVerticesDirty();
 				}
 			}
-		}
-		public int fontSize
-		{
-			get { return m_FontSize; }
-			set { if (m_FontSize == value) return; m_FontSize = value; SetVerticesDirty(); }
 		}
 
 		// No font here, so no glyph quads.
@@ -356,11 +315,8 @@ namespace UnityEngine.UI
 	{
 		public RectTransform content { get; set; }
 		public RectTransform viewport { get; set; }
-		public bool horizontal { get; set; } = true;
-		public bool vertical { get; set; } = true;
 
-		// 0 shows the content's bottom (left) edge, 1 its top (right) edge.
-		public float horizontalNormalizedPosition { get { return GetNormalizedPosition(0); } set { SetNormalizedPosition(value, 0); } }
+		// 0 shows the content's bottom edge, 1 its top edge.
 		public float verticalNormalizedPosition { get { return GetNormalizedPosition(1); } set { SetNormalizedPosition(value, 1); } }
 
 		RectTransform viewRect { get { return viewport != null ? viewport : (RectTransform)transform; } }
@@ -451,11 +407,7 @@ namespace UnityEngine.UI
 					distance = Vector3.Dot(t.forward, t.position - ray.origin) / Vector3.Dot(t.forward, ray.direction);
 					if (distance < 0) continue;
 				}
-				resultAppendList.Add(new RaycastResult
-				{
-					gameObject = g.gameObject, module = this, distance = distance,
-					screenPosition = eventData.position, index = resultAppendList.Count, depth = depth
-				});
+				resultAppendList.Add(new RaycastResult());
 			}
 		}
 	}

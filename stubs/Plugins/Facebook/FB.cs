@@ -10,7 +10,7 @@ namespace Facebook.Unity
 	public delegate void InitDelegate();
 	public delegate void HideUnityDelegate(bool isUnityShown);
 
-	public enum HttpMethod { GET, POST, DELETE }
+	public enum HttpMethod { GET, DELETE }
 
 	public class AccessToken
 	{
@@ -28,12 +28,10 @@ namespace Facebook.Unity
 
 	public static class FB
 	{
-		public static bool IsInitialized { get; internal set; }
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
 		{
-			IsInitialized = true;
 			if (onInitComplete != null) onInitComplete();
 		}
 

@@ -16,7 +16,6 @@ namespace Facebook.Unity
 
 	public interface ILoginResult : IResult
 	{
-		AccessToken AccessToken { get; }
 	}
 
 	public interface IGraphResult : IResult
@@ -25,18 +24,14 @@ namespace Facebook.Unity
 
 	public interface IAppRequestResult : IResult
 	{
-		string RequestID { get; }
-		IEnumerable<string> To { get; }
 	}
 
 	public interface IShareResult : IResult
 	{
-		string PostId { get; }
 	}
 
 	public interface IPayResult : IResult
 	{
-		long ErrorCode { get; }
 	}
 
 	// Nested objects are Dictionary<string, object>, arrays List<object>, as the SDK's JSON reader gives them.
@@ -52,24 +47,11 @@ namespace Facebook.Unity
 			ResultDictionary = error != null ? new Dictionary<string, object> { { "error", new Dictionary<string, object> { { "message", error } } } }
 				: answer ?? new Dictionary<string, object> { { "cancelled", cancelled } };
 			RawResult = JsonSerializer.Serialize(ResultDictionary, json);
-			AccessToken = Facebook.Unity.AccessToken.CurrentAccessToken;
 		}
 
 		public string Error { get; private set; }
 		public IDictionary<string, object> ResultDictionary { get; private set; }
 		public string RawResult { get; private set; }
 		public bool Cancelled { get; private set; }
-		public AccessToken AccessToken { get; private set; }
-		public string RequestID { get { return Get("request") as string; } }
-		public IEnumerable<string> To { get { List<object> to = Get("to") as List<object>; return to == null ? null : to.ConvertAll(o => (string)o); } }
-		public string PostId { get { return Get("postId") as string; } }
-		public long ErrorCode { get { object code = Get("error_code"); return code == null ? 0 : (long)code; } }
-
-		object Get(string key)
-		{
-			object value;
-			ResultDictionary.TryGetValue(key, out value);
-			return value;
-		}
 	}
 }

@@ -22,8 +22,8 @@ namespace Facebook.Unity
 			public DateTime created;
 		}
 
-		public const string DefaultPlayerId = "1000";
-		public const string DefaultPlayerName = "Player";
+		const string DefaultPlayerId = "1000";
+		const string DefaultPlayerName = "Player";
 
 		internal static readonly Dictionary<string, User> users = new Dictionary<string, User>();
 		internal static readonly List<Request> requests = new List<Request>();
@@ -36,7 +36,7 @@ namespace Facebook.Unity
 		public static readonly List<string> Shares = new List<string>();
 
 		// Every user's picture: one blank image shipped beside the stand-in.
-		public static string PictureUrl
+		static string PictureUrl
 		{
 			get { return new Uri(Path.Combine(AppContext.BaseDirectory, "Plugins", "Facebook", "blank.png")).AbsoluteUri; }
 		}
@@ -67,7 +67,7 @@ namespace Facebook.Unity
 			return number;
 		}
 
-		// Clears everything: users, requests, shares, the log-in and FB.Init.
+		// Clears everything: users, requests, shares and the log-in.
 		public static void Reset()
 		{
 			users.Clear();
@@ -76,7 +76,6 @@ namespace Facebook.Unity
 			lastRequest = 0;
 			PlayerId = DefaultPlayerId;
 			AccessToken.CurrentAccessToken = null;
-			FB.IsInitialized = false;
 		}
 
 		internal static User Player()

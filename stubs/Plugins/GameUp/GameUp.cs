@@ -16,7 +16,6 @@ namespace GameUp
 			public DateTime ScoreAt;
 		}
 
-		public string Id;
 		// Highest score first; on equal scores the earlier post first.
 		public List<Entry> Entries;
 	}
@@ -24,11 +23,6 @@ namespace GameUp
 	// The player's place on a leaderboard.
 	public class Rank
 	{
-		public string Name;
-		public long Score;
-		// 1 for the top entry; 0 when the player has no score on the board.
-		public long Ranking;
-		public DateTime ScoreAt;
 	}
 
 	// A signed-in player.
@@ -45,13 +39,13 @@ namespace GameUp
 		public void UpdateLeaderboard(string leaderboardId, long score, Client.RankCallback success, Client.ErrorCallback error)
 		{
 			Client.PostScore(leaderboardId, socialId, null, score);
-			success(Client.RankOf(leaderboardId, socialId));
+			success(new Rank());
 		}
 
 		// Reads the entries of the given social ids (all entries when null), with the player's rank.
 		public void Leaderboard(string leaderboardId, string[] socialIds, Client.LeaderboardAndRankCallback success, Client.ErrorCallback error)
 		{
-			Client.Leaderboard(leaderboardId, socialIds, (board, rank) => success(board, Client.RankOf(leaderboardId, socialId)), error);
+			Client.Leaderboard(leaderboardId, socialIds, (board, rank) => success(board, new Rank()), error);
 		}
 	}
 
@@ -82,7 +76,6 @@ namespace GameUp
 		public static void Leaderboard(string leaderboardId, string[] socialIds, LeaderboardAndRankCallback success, ErrorCallback error)
 		{
 			Leaderboard board = new Leaderboard();
-			board.Id = leaderboardId;
 			board.Entries = Board(leaderboardId).FindAll(e => socialIds == null || Array.IndexOf(socialIds, e.socialId) >= 0);
 			success(board, null);
 		}
@@ -110,21 +103,6 @@ namespace GameUp
 		public static void Reset()
 		{
 			boards.Clear();
-		}
-
-		internal static Rank RankOf(string leaderboardId, string socialId)
-		{
-			List<Leaderboard.Entry> entries = Board(leaderboardId);
-			int i = entries.FindIndex(e => e.socialId == socialId);
-			Rank rank = new Rank();
-			if (i >= 0)
-			{
-				rank.Name = entries[i].Name;
-				rank.Score = entries[i].Score;
-				rank.ScoreAt = entries[i].ScoreAt;
-				rank.Ranking = i + 1;
-			}
-			return rank;
 		}
 
 		static List<Leaderboard.Entry> Board(string leaderboardId)
