@@ -31,7 +31,7 @@ public static class Play
 			if (line.Trim().Length == 0 || line.TrimStart().StartsWith("#")) continue;
 			Console.WriteLine("> " + line.Trim());
 			try { Console.Write(Run(line)); }
-			catch (Exception e) { Console.WriteLine("! " + (Environment.GetEnvironmentVariable("PLAY_TRACE") != null ? e.ToString() : e.Message)); }
+			catch (Exception e) { Console.WriteLine("! " + (e.InnerException ?? e).Message); }
 		}
 	}
 
