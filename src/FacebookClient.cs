@@ -92,7 +92,7 @@ public class FacebookClient : MonoBehaviour
 				friends.Add(f);
 			}
 
-			friendDataStore.SetFriends(new List<FriendData>(friends));
+			friendDataStore.SetFriends(friends);
 			cb(friends);
 		});
 	}

@@ -41,9 +41,7 @@ public class FacebookImageDataStore
 			}
 		});
 
-		Sprite sprite;
-		images.TryGetValue(id, out sprite);
-		return sprite;
+		return null;
 	}
 
 	IEnumerator Download(string id, string url)

@@ -209,7 +209,9 @@ public class LeaderboardController : MonoBehaviour
         OnFriendsValueChanged(onlyFriends);
     }
 
-    void ImageUpdated(string id)
+    // Gives the players with the id their picture if the image store has it; else the store loads it
+    // and calls back here once it arrives.
+    void SetImage(string id)
     {
         Sprite sprite = imageStore.GetImage(id);
         if (sprite == null)
@@ -239,7 +241,7 @@ public class LeaderboardController : MonoBehaviour
         if (imageStore == null)
         {
             imageStore = globalManager.facebookClient.imageDataStore;
-            imageStore.UpdateHandler += ImageUpdated;
+            imageStore.UpdateHandler += SetImage;
         }
 
         dataContainer = players;
@@ -261,14 +263,7 @@ public class LeaderboardController : MonoBehaviour
             p.element.transform.Find("Image").GetComponent<Image>().sprite = null;
 
             if (fetchData && !p.isPicAvailable)
-            {
-                Sprite sprite = imageStore.GetImage(p.id);
-                if (sprite != null)
-                {
-                    p.tex = sprite.texture;
-                    p.isPicAvailable = true;
-                }
-            }
+                SetImage(p.id);
             indexList.Add(i);
         }
         indexBool = indexList.Count > 0;

@@ -282,11 +282,6 @@ public class Spinner : MonoBehaviour
             SpinnerRewards.RewardType.Gems, SpinnerRewards.RewardType.Booster, SpinnerRewards.RewardType.Skin };
         int[] values = { 0, 50, 1, 200, 2, 0 };
 
-        foreach(SpinnerRewards old in rewards){
-            Destroy(old.gameObject);
-        }
-        rewards.Clear();
-
         for(int i = 0; i < sections; i++){
             SpinnerRewards reward = Instantiate(rewardsPrefab, spinnerObject.transform, false);
             reward.transform.localRotation = Quaternion.Euler(0.0f, 0.0f, i * 360.0f / sections);

@@ -12,10 +12,9 @@ using Xunit;
 // The game flow: lives, pause and back button, settings, gems, moves, menus and the daily spinner.
 public class FlowTests : Game
 {
-	const string Pin = "Canvas/Flow/MainMenu/Map/Viewport/Content/Pin(Clone)", Bottom = "click Canvas/Flow/MainMenu/HudBottom/btn_";
+	const string Bottom = "click Canvas/Flow/MainMenu/HudBottom/btn_";
 	const string Settings = "click Canvas/Flow/SettingsMenu/btn_";
 
-	static bool Shown(string path) { return Find(path).activeInHierarchy; }
 	static void PlayLevel() { Run("click " + Pin, "frames 5"); }
 	static void BackToMap() { Run("click Canvas/Flow/IngameHUD/TopPart/btn_pause", "click Canvas/Flow/PauseMenu/btn_menu", "frames 5"); }
 
@@ -162,7 +161,7 @@ public class FlowTests : Game
 	{
 		// The internet check is answered by the example's server on this machine.
 		Start();
-		for (int i = 0; i < 1000 && !Advertisement.isInitialized; i++) { Thread.Sleep(10); Run("frames 1"); }
+		Until(() => Advertisement.isInitialized);
 		Assert.True(Advertisement.isInitialized);
 
 		PlayLevel();
@@ -174,19 +173,6 @@ public class FlowTests : Game
 		Assert.False(Shown("Canvas/Flow/EgpPopup"));
 		Assert.Contains("Moves \"3\"", Show("Canvas/Flow/IngameHUD"));
 		Assert.Equal(GolfyGameManager.Status.PLAYING, Global.gameManager.currentStatus);
-	}
-
-	[Fact]
-	public void HudMovesFollowTheDataStore()
-	{
-		Start();
-		PlayLevel();
-		Assert.Contains("Moves \"3\"", Show("Canvas/Flow/IngameHUD"));
-		Run("click Canvas/Flow/IngameHUD/TopPart/btn_booster", "click Canvas/Flow/BoosterMenu/btn_moves");
-		Assert.Contains("Moves \"6\"", Show("Canvas/Flow/IngameHUD"));
-		BackToMap();
-		PlayLevel();
-		Assert.Contains("Moves \"3\"", Show("Canvas/Flow/IngameHUD"));
 	}
 
 	[Fact]

@@ -12,6 +12,8 @@ using Xunit;
 // and plays through the start example's scenes and commands.
 public abstract class Game : IDisposable
 {
+	protected const string Pin = "Canvas/Flow/MainMenu/Map/Viewport/Content/Pin(Clone)";
+
 	protected Game()
 	{
 		Host.Reset(Path.Combine(Path.GetTempPath(), "golf-tests", Guid.NewGuid().ToString("N")));
@@ -39,6 +41,12 @@ public abstract class Game : IDisposable
 	protected static string Show(string path = null) { return Play.Show(path); }
 	protected static GameObject Find(string path) { return Play.Find(path); }
 	protected static T Get<T>(string path) { return Find(path).GetComponent<T>(); }
+	protected static bool Shown(string path) { return Find(path).activeInHierarchy; }
+	// Runs frames until what another thread brings (pictures read by WWW, the internet check) has arrived (at most 10 s).
+	protected static void Until(Func<bool> done)
+	{
+		for (int i = 0; i < 1000 && !done(); i++) { System.Threading.Thread.Sleep(10); Host.Frame(); }
+	}
 	protected static GlobalManager Global { get { return GlobalManager.Instance; } }
 	protected static Regeneration Lives { get { return Global.profileManager.GetComponent<Regeneration>(); } }
 }

@@ -10,11 +10,10 @@ using Xunit;
 // Golf level play: the map, a level's shots, its end, undo and boosters, Level2's components.
 public class GolfTests : Game
 {
-	const string Pin = "Canvas/Flow/MainMenu/Map/Viewport/Content/Pin(Clone)", Hud = "Canvas/Flow/IngameHUD/";
+	const string Hud = "Canvas/Flow/IngameHUD/";
 
 	static Rigidbody Ball { get { return Get<Rigidbody>("Ball"); } }
 	static string Moves { get { return Get<TMP_Text>(Hud + "TopPart/Moves").text; } }
-	static bool Shown(string path) { return Find(path).activeInHierarchy; }
 	static bool Near(Vector3 a, Vector3 b, float d = 0.01f) { return (a - b).magnitude < d; }
 
 	// Opens Level1 from the map, or Level2 once a cheat has unlocked it.

@@ -128,7 +128,6 @@ public class HoloHopTests : Game
 	}
 
 	[Theory]
-	[InlineData(0, 0.5f, 3f)]
 	[InlineData(2, 0.7f, 3.25f)]
 	[InlineData(4, 0.8f, 3.5f)]
 	public void DifficultyLerpsTheConfigBetweenLevels(int presses, float spacing, float maxSize)

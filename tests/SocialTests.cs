@@ -12,15 +12,9 @@ using Xunit;
 public class SocialTests : Game
 {
 	const string Hud = "click Canvas/Flow/MainMenu/HudBottom/";
-	const string Pins = "Canvas/Flow/MainMenu/Map/Viewport/Content/Pin(Clone)#";
+	const string Pins = Pin + "#";
 	const string Board = "Canvas/Flow/LeaderBoardPopup/pop_up/pop_up/base_3/";
 	const string LogIn = Hud + "btn_facebook";
-
-	// Runs frames until the pictures that WWW reads on another thread have arrived (at most 3 s).
-	static void Until(Func<bool> done)
-	{
-		for (int i = 0; i < 300 && !done(); i++) { System.Threading.Thread.Sleep(10); Host.Frame(); }
-	}
 
 	static bool Pictures(string path, int count)
 	{
@@ -49,8 +43,6 @@ public class SocialTests : Game
 		Scenes.Register();
 		Start();
 	}
-
-	static bool Shown(string path) { return Find(path).activeInHierarchy; }
 
 	[Fact]
 	public void LogInPutsFriendsOnTheMapAndLogOutResetsTheProfile()

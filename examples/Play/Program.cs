@@ -73,7 +73,7 @@ public static class Play
 			case "touch": Host.Touches(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4]))); Host.Frame(); break;
 			case "click": Click(a[1]); Host.Frame(); break;
 			case "send": Send(a[1], a[2], a.Length > 3 ? string.Join(" ", a.Skip(3)) : null); Host.Frame(); break;
-			case "gui": Host.Gui(a[1].Replace('_', ' '), a.Length > 2 ? string.Join(" ", a.Skip(2)) : null); Host.Frame(); break;
+			case "gui": Host.Gui(a[1].Replace('_', ' '), a.Length > 2 ? rest : null); Host.Frame(); break;
 			case "load": SceneManager.LoadScene(a[1], a.Length > 2 && a[2] == "add" ? LoadSceneMode.Additive : LoadSceneMode.Single); Host.Frame(); break;
 			case "pause": Host.ApplicationPause(true); break;
 			case "resume": Host.ApplicationPause(false); Host.Frame(); break;
@@ -156,7 +156,7 @@ public static class Play
 		Button button = go.GetComponent<Button>();
 		if (button != null) parts.Add(button.interactable ? "[button]" : "[locked]");
 		Image image = go.GetComponent<Image>();
-		if (image != null && image.sprite != null && go.GetComponent<FacebookImage>() == null) parts.Add("(picture)");
+		if (image != null && image.sprite != null) parts.Add("(picture)");
 		if (go.GetComponent<Rigidbody>() != null || go.GetComponent<Camera>() != null) parts.Add("at " + go.transform.position);
 		if (parts.Count > 0) sb.Append(path + " " + string.Join(" ", parts) + "\n");
 		foreach (Transform child in go.transform) Show(child.gameObject, path + "/" + child.name, sb);

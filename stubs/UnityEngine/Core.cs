@@ -17,7 +17,6 @@ namespace UnityEngine
 		string objName = "";
 
 		public virtual string name { get { return objName; } set { objName = value; } }
-		internal void NewId() { id = ++nextId; }
 
 		static bool IsNull(Object o) { return (object)o == null || o.destroyed; }
 		public static bool operator ==(Object a, Object b)
@@ -33,14 +32,11 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t = 0) { Host.Destroy(obj, t); }
 
-		internal Object ShallowClone() { Object o = (Object)MemberwiseClone(); o.NewId(); return o; }
+		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false); }
+		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false); }
+		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent, worldPositionStays); }
 
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false, null); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false, null); }
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Cloner.Instantiate(original, parent, worldPositionStays, null); }
-
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type) { return Host.FindObjects(type, false).FirstOrDefault(); }
+		public static T FindObjectOfType<T>() where T : Object { return (T)Host.FindObjects(typeof(T), false).FirstOrDefault(); }
 		public static T[] FindObjectsOfType<T>() where T : Object { return Host.FindObjects(typeof(T), false).Cast<T>().ToArray(); }
 	}
 
@@ -53,16 +49,8 @@ namespace UnityEngine
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject(string name) : this(name, new Type[0]) { }
-		public GameObject(string name, params Type[] types)
+		public GameObject(string name, params Type[] types) : this(name, types.Contains(typeof(RectTransform)), Host.NewObjectScene())
 		{
-			this.name = name;
-			bool rect = types.Contains(typeof(RectTransform));
-			Transform t = rect ? new RectTransform() : new Transform();
-			t.go = this;
-			components.Add(t);
-			sceneRef = Host.NewObjectScene();
-			Host.Register(this);
 			foreach (Type type in types)
 				if (type != typeof(RectTransform) && type != typeof(Transform)) AddComponent(type);
 		}
@@ -132,20 +120,7 @@ namespace UnityEngine
 				foreach (Component c in child.gameObject.Descend(type, includeInactive)) yield return c;
 		}
 
-		public static GameObject Find(string name)
-		{
-			if (name.Contains("/"))
-			{
-				string[] parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-				foreach (GameObject root in Host.LiveObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
-				{
-					Transform t = root.transform.Find(parts[1]);
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
-			}
-			return Host.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-		}
+		public static GameObject Find(string name) { return Host.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return Host.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 	}
 
@@ -192,8 +167,7 @@ namespace UnityEngine
 
 	public class ScriptableObject : Object
 	{
-		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type) { ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true); o.name = type.Name; return o; }
+		public static T CreateInstance<T>() where T : ScriptableObject { T o = (T)Activator.CreateInstance(typeof(T), true); o.name = typeof(T).Name; return o; }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -249,8 +223,8 @@ namespace UnityEngine
 			set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 		public Vector3 lossyScale { get { return parentT == null ? localScale : Vector3.Scale(parentT.lossyScale, localScale); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } }
+		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } }
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 up { get { return rotation * Vector3.up; } }
 
@@ -276,8 +250,6 @@ namespace UnityEngine
 	{
 		public Vector2 sizeDelta = new Vector2(100, 100);
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
 		public void GetWorldCorners(Vector3[] corners)
 		{
@@ -334,14 +306,8 @@ namespace UnityEngine
 	// clones, and everything else is shared.
 	static class Cloner
 	{
-		internal static Object Instantiate(Object original, Transform parent, bool worldStays, Tuple<Vector3, Quaternion> place)
+		internal static Object Instantiate(Object original, Transform parent, bool worldStays)
 		{
-			if (original is ScriptableObject || !(original is GameObject || original is Component))
-			{
-				Object copy = original.ShallowClone();
-				copy.name = original.name + "(Clone)";
-				return copy;
-			}
 			GameObject srcGo = original is Component comp ? comp.gameObject : (GameObject)original;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			Scene scene = parent != null ? parent.go.sceneRef : Host.NewObjectScene();
@@ -358,7 +324,6 @@ namespace UnityEngine
 				parent.children.Add(t);
 				if (worldStays) { t.position = srcGo.transform.position; t.rotation = srcGo.transform.rotation; }
 			}
-			if (place != null) { t.position = place.Item1; t.rotation = place.Item2; }
 			if (clone.activeInHierarchy && scene.IsLive) Host.Activate(clone);
 			return original is Component ? (Object)map[original] : clone;
 		}
@@ -393,7 +358,7 @@ namespace UnityEngine
 			d.localPosition = s.localPosition; d.localRotation = s.localRotation; d.localScale = s.localScale;
 			if (s is RectTransform rs && d is RectTransform rd)
 			{
-				rd.sizeDelta = rs.sizeDelta; rd.pivot = rs.pivot; rd.anchorMin = rs.anchorMin; rd.anchorMax = rs.anchorMax;
+				rd.sizeDelta = rs.sizeDelta; rd.pivot = rs.pivot;
 			}
 		}
 
@@ -423,7 +388,7 @@ namespace UnityEngine
 				{
 					if (f.IsInitOnly || f.IsNotSerialized) continue;
 					if (!engine && !Serialized(f)) continue;
-					f.SetValue(dst, Copy(f.GetValue(src), map, engine));
+					f.SetValue(dst, Copy(f.GetValue(src), map));
 				}
 			}
 		}
@@ -437,7 +402,7 @@ namespace UnityEngine
 			return t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || IsEngine(t) || t.IsDefined(typeof(SerializableAttribute), false);
 		}
 
-		static object Copy(object v, Dictionary<object, object> map, bool engine)
+		static object Copy(object v, Dictionary<object, object> map)
 		{
 			if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
 			if (v is Object u) return map.TryGetValue(u, out object m) ? m : u;
@@ -454,22 +419,15 @@ namespace UnityEngine
 			{
 				Array na = Array.CreateInstance(t.GetElementType(), a.Length);
 				map[v] = na;
-				for (int i = 0; i < a.Length; i++) na.SetValue(Copy(a.GetValue(i), map, engine), i);
+				for (int i = 0; i < a.Length; i++) na.SetValue(Copy(a.GetValue(i), map), i);
 				return na;
 			}
 			if (v is IList list && t.IsGenericType)
 			{
 				IList nl = (IList)Activator.CreateInstance(t);
 				map[v] = nl;
-				foreach (object e in list) nl.Add(Copy(e, map, engine));
+				foreach (object e in list) nl.Add(Copy(e, map));
 				return nl;
-			}
-			if (v is IDictionary dict && engine)
-			{
-				IDictionary nd = (IDictionary)Activator.CreateInstance(t);
-				map[v] = nd;
-				foreach (DictionaryEntry e in dict) nd[Copy(e.Key, map, engine)] = Copy(e.Value, map, engine);
-				return nd;
 			}
 			if (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false))
 			{
@@ -477,7 +435,7 @@ namespace UnityEngine
 				object n = t.IsValueType ? v : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 				if (!t.IsValueType) map[v] = n;
 				foreach (FieldInfo f in AllFields(t))
-					if (!f.IsInitOnly && !f.IsNotSerialized && (IsEngine(f.DeclaringType) || Serialized(f))) f.SetValue(n, Copy(f.GetValue(v), map, engine));
+					if (!f.IsInitOnly && !f.IsNotSerialized && (IsEngine(f.DeclaringType) || Serialized(f))) f.SetValue(n, Copy(f.GetValue(v), map));
 				return n;
 			}
 			return v;

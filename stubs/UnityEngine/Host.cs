@@ -26,7 +26,6 @@ namespace UnityEngine
 		static bool buildingPrefab;
 
 		public static float deltaTime = 1f / 60f;
-		public static readonly List<string> Log = new List<string>();
 		public static readonly List<string> Errors = new List<string>();
 		public static bool QuitRequested;
 		public static string DataPath = Environment.GetEnvironmentVariable("UNITY_DATA_PATH") ?? Path.Combine(Path.GetTempPath(), "unity-standin");
@@ -35,7 +34,7 @@ namespace UnityEngine
 		public static void Reset(string dataPath)
 		{
 			objects.Clear(); builders.Clear(); buildOrder.Clear(); loaded.Clear(); pendingScenes.Clear();
-			pendingDestroy.Clear(); coroutines.Clear(); Log.Clear(); Errors.Clear();
+			pendingDestroy.Clear(); coroutines.Clear(); Errors.Clear();
 			building = active = null; QuitRequested = false;
 			DataPath = dataPath; PlayerPrefs.Reload();
 			Time.Reset(); Input.EndFrame(); Input.mousePosition = Vector3.zero;
@@ -202,7 +201,6 @@ namespace UnityEngine
 				c.go.components.Remove(c);
 				c.destroyed = true;
 			}
-			else if (!(obj is Component)) obj.destroyed = true;
 		}
 		static void DestroyTree(GameObject go)
 		{
@@ -294,12 +292,7 @@ namespace UnityEngine
 			object w = c.waiting;
 			if (w is WaitForEndOfFrame) return endOfFrame;
 			if (endOfFrame) return false;
-			if (w == null) return Time.frameCount > c.frame;
 			if (w is WaitForSeconds) return Time.time >= c.resumeAt - 1e-5f;
-			if (w is Coroutine other) return other.done;
-			if (w is CustomYieldInstruction cy) return !cy.keepWaiting;
-			PropertyInfo done = w.GetType().GetProperty("isDone");
-			if (done != null) return (bool)done.GetValue(w);
 			return Time.frameCount > c.frame;
 		}
 	}
@@ -402,7 +395,7 @@ namespace UnityEngine
 		class Logger : ILogger { public bool logEnabled { get; set; } = true; }
 		public static ILogger logger { get; } = new Logger();
 		public static bool isDebugBuild { get { return false; } }
-		public static void Log(object message) { if (logger.logEnabled) Host.Log.Add(message + ""); }
+		public static void Log(object message) { }
 		public static void LogError(object message) { Host.Errors.Add(message + ""); Console.Error.WriteLine("Error: " + message); }
 		public static void LogException(Exception e) { LogError(e); }
 	}
@@ -486,8 +479,7 @@ namespace UnityEngine.SceneManagement
 		internal bool IsLive { get { return data != null && data.loaded; } }
 		public bool isLoaded { get { return IsLive; } }
 		public bool IsValid() { return data != null; }
-		public int rootCount { get { return data == null ? 0 : GetRootGameObjects().Length; } }
-		public GameObject[] GetRootGameObjects() { SceneData d = data; return Host.Roots().Concat(Host.LiveObjects()).Distinct().Where(g => g.sceneRef.data == d && g.transform.parent == null).ToArray(); }
+		public int rootCount { get { SceneData d = data; return Host.Roots().Count(g => g.sceneRef.data == d); } }
 	}
 
 	public enum LoadSceneMode { Single, Additive }
@@ -497,7 +489,6 @@ namespace UnityEngine.SceneManagement
 		public static Scene GetSceneByName(string name) { return new Scene { data = Host.loaded.FirstOrDefault(s => s.name == name) }; }
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Host.QueueLoad(sceneName, mode); }
 		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Host.QueueLoad(Host.SceneName(sceneBuildIndex), mode); }
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { return UnloadSceneAsync(GetSceneByName(sceneName)); }
-		public static AsyncOperation UnloadSceneAsync(Scene scene) { return scene.isLoaded ? Host.QueueUnload(scene.data) : null; }
+		public static AsyncOperation UnloadSceneAsync(string sceneName) { Scene scene = GetSceneByName(sceneName); return scene.isLoaded ? Host.QueueUnload(scene.data) : null; }
 	}
 }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -20,23 +19,21 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
-		// Stand-in only: the length in seconds of every state, and the triggers set and not yet consumed.
-		public float stateLength = 1f;
-		public List<string> triggers = new List<string>();
 		string state = "";
 		float time;
 
-		public void SetTrigger(string name) { if (!triggers.Contains(name)) triggers.Add(name); }
+		public void SetTrigger(string name) { }
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
 			time = float.IsNegativeInfinity(normalizedTime) ? (stateName == state ? time : 0f) : normalizedTime;
 			state = stateName;
 		}
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(stateLength, time); }
+		// Every state lasts one second.
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(1f, time); }
 
 		// As Unity, an animator starts over in its default state when it is enabled again.
 		void OnEnable() { state = ""; time = 0f; }
-		void Update() { time += Time.deltaTime * speed / stateLength; }
+		void Update() { time += Time.deltaTime * speed; }
 	}
 
 	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
@@ -50,15 +47,13 @@ namespace UnityEngine
 
 		public struct EmissionModule
 		{
-			internal ParticleSystem system;
-			public MinMaxCurve rateOverTime { get { return system.rate; } set { system.rate = value; } }
+			public MinMaxCurve rateOverTime { get; set; }
 		}
 
 		bool playing;
-		MinMaxCurve rate = new MinMaxCurve(10f);
 
 		public bool isPlaying { get { return playing; } }
-		public EmissionModule emission { get { return new EmissionModule { system = this }; } }
+		public EmissionModule emission { get { return new EmissionModule(); } }
 
 		public void Play(bool withChildren = true)
 		{
@@ -103,7 +98,7 @@ namespace UnityEngine
 		void OnDisable() { playing = false; }
 	}
 
-	public class WWW : CustomYieldInstruction, IDisposable
+	public class WWW : CustomYieldInstruction
 	{
 		// A client per request, made when the WWW is, so that the proxy named by HTTP_PROXY then is used.
 		static HttpClient Client()
@@ -111,7 +106,6 @@ namespace UnityEngine
 			string proxy = Environment.GetEnvironmentVariable("HTTP_PROXY") ?? Environment.GetEnvironmentVariable("http_proxy");
 			return proxy == null ? new HttpClient() : new HttpClient(new HttpClientHandler { Proxy = new System.Net.WebProxy(proxy) });
 		}
-		readonly CancellationTokenSource cancel = new CancellationTokenSource();
 		volatile bool done;
 		string err;
 		byte[] data = new byte[0];
@@ -125,7 +119,7 @@ namespace UnityEngine
 			{
 				if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase)) data = File.ReadAllBytes(new Uri(url).LocalPath);
 				else
-					using (HttpResponseMessage r = await client.GetAsync(url, cancel.Token))
+					using (HttpResponseMessage r = await client.GetAsync(url))
 					{
 						data = await r.Content.ReadAsByteArrayAsync();
 						if (!r.IsSuccessStatusCode) err = (int)r.StatusCode + " " + r.ReasonPhrase;
@@ -138,6 +132,5 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !done; } }
 		public string error { get { return err; } }
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(data); }
-		public void Dispose() { cancel.Cancel(); }
 	}
 }

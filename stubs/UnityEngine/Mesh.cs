@@ -25,10 +25,10 @@ namespace UnityEngine
 		}
 
 		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = (Vector3[])value.Clone(); } }
-		public Vector3[] normals { get { return (Vector3[])norms.Clone(); } set { norms = (Vector3[])value.Clone(); } }
-		public Color[] colors { get { return (Color[])cols.Clone(); } set { cols = (Color[])value.Clone(); } }
-		public Vector2[] uv { get { return GetUV(0); } set { SetUV(0, value); } }
-		public Vector2[] uv4 { get { return GetUV(3); } set { SetUV(3, value); } }
+		public Vector3[] normals { get { return (Vector3[])norms.Clone(); } }
+		public Color[] colors { get { return (Color[])cols.Clone(); } }
+		public Vector2[] uv { get { return GetUV(0); } }
+		public Vector2[] uv4 { get { return GetUV(3); } }
 		Vector2[] GetUV(int c) { return System.Array.ConvertAll(uvs[c], v => new Vector2(v.x, v.y)); }
 		void SetUV(int c, IList<Vector2> v) { Vector4[] a = new Vector4[v.Count]; for (int i = 0; i < a.Length; i++) a[i] = new Vector4(v[i].x, v[i].y, 0, 0); uvs[c] = a; }
 

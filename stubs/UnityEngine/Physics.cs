@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
+	public enum ForceMode { Force = 0, Impulse = 1 }
 	public enum QueryTriggerInteraction { UseGlobal, Collide }
 
 	public class Rigidbody : Component
@@ -16,16 +16,14 @@ namespace UnityEngine
 		public bool isKinematic;
 		public bool useGravity = true;
 		public bool detectCollisions = true;
-		public float mass = 1;
 		public float drag;
 		internal Vector3 force;
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
 		{
 			if (isKinematic) return;
-			if (mode == ForceMode.Impulse) velocity += f / mass;
-			else if (mode == ForceMode.VelocityChange) velocity += f;
-			else force += mode == ForceMode.Force ? f / mass : f;
+			if (mode == ForceMode.Impulse) velocity += f;
+			else force += f;
 		}
 	}
 
@@ -35,18 +33,7 @@ namespace UnityEngine
 		public bool isTrigger;
 		public Rigidbody attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody>(); } }
 		internal virtual Bounds Local { get { return new Bounds(Vector3.zero, Vector3.one); } }
-		public Bounds bounds
-		{
-			get
-			{
-				Bounds l = Local;
-				Matrix4x4 m = transform.localToWorldMatrix;
-				Bounds b = new Bounds(m.MultiplyPoint3x4(l.center), Vector3.zero);
-				for (int i = 0; i < 8; i++)
-					b.Encapsulate(m.MultiplyPoint3x4(l.center + Vector3.Scale(l.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
-				return b;
-			}
-		}
+		public Bounds bounds { get { return Local.Transformed(transform.localToWorldMatrix); } }
 	}
 	public class BoxCollider : Collider
 	{
@@ -94,7 +81,6 @@ namespace UnityEngine
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
-		public static bool queriesHitTriggers = true;
 		public const int DefaultRaycastLayers = -5;
 		public const int AllLayers = -1;
 		static HashSet<Tuple<Collider, Collider>> touching = new HashSet<Tuple<Collider, Collider>>();
@@ -186,18 +172,8 @@ namespace UnityEngine
 					if (comp is Behaviour b && b.isActiveAndEnabled) Host.Send(b, name, arg);
 		}
 
-		static bool Hits(Collider c, int mask, QueryTriggerInteraction q)
-		{
-			if ((mask & (1 << c.gameObject.layer)) == 0) return false;
-			return !c.isTrigger || q == QueryTriggerInteraction.Collide || (q == QueryTriggerInteraction.UseGlobal && queriesHitTriggers);
-		}
-		static Bounds Box(Vector3 center, Vector3 halfExtents, Quaternion orientation)
-		{
-			Bounds b = new Bounds(center, Vector3.zero);
-			for (int i = 0; i < 8; i++)
-				b.Encapsulate(center + orientation * Vector3.Scale(halfExtents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
-			return b;
-		}
+		// Queries hit triggers too, as with Unity's default Physics.queriesHitTriggers.
+		static bool Hits(Collider c, int mask) { return (mask & (1 << c.gameObject.layer)) != 0; }
 		public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
 		{
 			return OverlapBox(center, halfExtents, orientation, layerMask, q).Length > 0;
@@ -205,8 +181,8 @@ namespace UnityEngine
 		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
 		{
 			if (orientation == default(Quaternion)) orientation = Quaternion.identity;
-			Bounds box = Box(center, halfExtents, orientation);
-			return Live().Where(c => Hits(c, layerMask, q) && c.bounds.Intersects(box)).ToArray();
+			Bounds box = new Bounds(Vector3.zero, halfExtents * 2).Transformed(Matrix4x4.TRS(center, orientation, Vector3.one));
+			return Live().Where(c => Hits(c, layerMask) && c.bounds.Intersects(box)).ToArray();
 		}
 		public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
 		{
@@ -214,7 +190,7 @@ namespace UnityEngine
 			foreach (Collider c in Live())
 			{
 				float dist;
-				if (n >= results.Length || !Hits(c, layerMask, q) || !c.bounds.IntersectRay(ray, out dist) || dist > maxDistance) continue;
+				if (n >= results.Length || !Hits(c, layerMask) || !c.bounds.IntersectRay(ray, out dist) || dist > maxDistance) continue;
 				results[n++] = new RaycastHit { collider = c };
 			}
 			return n;

@@ -5,16 +5,15 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	// Property values shared by Material, MaterialPropertyBlock and Shader globals. Replaced, never changed, once handed to a Renderer.
+	// Property values of a Material or MaterialPropertyBlock (textures are not kept: nothing reads them). Replaced, never changed, once handed to a Renderer.
 	internal class PropertyStore
 	{
 		internal Dictionary<int, float> floats = new Dictionary<int, float>();
 		internal Dictionary<int, Vector4> vectors = new Dictionary<int, Vector4>();
-		internal Dictionary<int, Texture> textures = new Dictionary<int, Texture>();
 
 		internal PropertyStore Copy()
 		{
-			return new PropertyStore { floats = new Dictionary<int, float>(floats), vectors = new Dictionary<int, Vector4>(vectors), textures = new Dictionary<int, Texture>(textures) };
+			return new PropertyStore { floats = new Dictionary<int, float>(floats), vectors = new Dictionary<int, Vector4>(vectors) };
 		}
 		internal float F(int id) { float v; return floats.TryGetValue(id, out v) ? v : 0f; }
 		internal Vector4 V(int id) { Vector4 v; return vectors.TryGetValue(id, out v) ? v : new Vector4(); }
@@ -24,7 +23,6 @@ namespace UnityEngine
 	{
 		static Dictionary<string, Shader> found = new Dictionary<string, Shader>();
 		static Dictionary<string, int> ids = new Dictionary<string, int>();
-		static PropertyStore globals = new PropertyStore();
 
 		public static Shader Find(string name)
 		{
@@ -38,8 +36,8 @@ namespace UnityEngine
 			if (!ids.TryGetValue(name, out id)) ids[name] = id = ids.Count + 1;
 			return id;
 		}
-		public static void SetGlobalVector(string name, Vector4 value) { globals.vectors[PropertyToID(name)] = value; }
-		public static void SetGlobalTexture(string name, Texture value) { globals.textures[PropertyToID(name)] = value; }
+		public static void SetGlobalVector(string name, Vector4 value) { }
+		public static void SetGlobalTexture(string name, Texture value) { }
 	}
 
 	public class Material : Object
@@ -56,8 +54,7 @@ namespace UnityEngine
 		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int id, float value) { props.floats[id] = value; }
 		public void SetInt(int id, int value) { SetFloat(id, value); }
-		public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
-		public void SetTexture(int id, Texture value) { props.textures[id] = value; }
+		public void SetTexture(string name, Texture value) { }
 		public float GetFloat(string name) { return props.F(Shader.PropertyToID(name)); }
 	}
 
@@ -71,8 +68,7 @@ namespace UnityEngine
 		public void SetVector(int id, Vector4 value) { props.vectors[id] = value; }
 		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int id, float value) { props.floats[id] = value; }
-		public void SetTexture(string name, Texture value) { SetTexture(Shader.PropertyToID(name), value); }
-		public void SetTexture(int id, Texture value) { props.textures[id] = value; }
+		public void SetTexture(string name, Texture value) { }
 		public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
 		public Color GetColor(int id) { Vector4 v = props.V(id); return new Color(v.x, v.y, v.z, v.w); }
 		public float GetFloat(string name) { return props.F(Shader.PropertyToID(name)); }
@@ -120,16 +116,7 @@ namespace UnityEngine
 			{
 				MeshFilter mf = GetComponent<MeshFilter>();
 				if (mf == null || mf.sharedMesh == null) return new Bounds(transform.position, Vector3.one);
-				Bounds b = mf.sharedMesh.bounds;
-				Matrix4x4 m = transform.localToWorldMatrix;
-				Vector3 min = m.MultiplyPoint3x4(b.min), max = min;
-				for (int i = 1; i < 8; i++)
-				{
-					Vector3 c = m.MultiplyPoint3x4(b.center + Vector3.Scale(b.extents, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1)));
-					min = Vector3.Min(min, c);
-					max = Vector3.Max(max, c);
-				}
-				return new Bounds((min + max) * 0.5f, max - min);
+				return mf.sharedMesh.bounds.Transformed(transform.localToWorldMatrix);
 			}
 		}
 	}
@@ -147,7 +134,7 @@ namespace UnityEngine
 	{
 		public Texture2D(int width, int height) { w = width; h = height; }
 
-		// Reads the size from a PNG or JPEG header; anything else gives Unity's 8x8 stand-in and false.
+		// Reads the size from a PNG header; anything else gives Unity's 8x8 stand-in and false.
 		public bool LoadImage(byte[] data)
 		{
 			if (data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
@@ -155,21 +142,6 @@ namespace UnityEngine
 				w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
 				h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
 				return true;
-			}
-			if (data != null && data.Length > 4 && data[0] == 0xFF && data[1] == 0xD8)
-			{
-				int i = 2;
-				while (i + 9 < data.Length && data[i] == 0xFF)
-				{
-					byte marker = data[i + 1];
-					if (marker >= 0xC0 && marker <= 0xCF && marker != 0xC4 && marker != 0xC8 && marker != 0xCC)
-					{
-						h = (data[i + 5] << 8) | data[i + 6];
-						w = (data[i + 7] << 8) | data[i + 8];
-						return true;
-					}
-					i += 2 + ((data[i + 2] << 8) | data[i + 3]);
-				}
 			}
 			w = 8; h = 8;
 			return false;
@@ -226,8 +198,6 @@ namespace UnityEngine.Rendering
 
 	public class CommandBuffer
 	{
-		// Stand-in: the blits recorded, as (source, dest).
-		public List<KeyValuePair<RenderTargetIdentifier, RenderTargetIdentifier>> blits = new List<KeyValuePair<RenderTargetIdentifier, RenderTargetIdentifier>>();
-		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) { blits.Add(new KeyValuePair<RenderTargetIdentifier, RenderTargetIdentifier>(source, dest)); }
+		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) { }
 	}
 }

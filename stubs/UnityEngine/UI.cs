@@ -9,26 +9,13 @@ using UnityEngine.UI;
 
 namespace UnityEngine
 {
-	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1 }
-
 	// The GameObject needs a RectTransform (new GameObject(name, typeof(RectTransform))).
 	public sealed class Canvas : Behaviour
 	{
-		static Material s_DefaultMaterial;
-
-		public RenderMode renderMode { get; set; }
-		public Camera worldCamera { get; set; }
-
 		// Unity's canvas update before rendering: here, every dirty graphic rebuilds its mesh now.
 		public static void ForceUpdateCanvases()
 		{
 			foreach (Graphic g in FindObjectsOfType<Graphic>()) g.RebuildIfDirty();
-		}
-
-		public static Material GetDefaultCanvasMaterial()
-		{
-			if (s_DefaultMaterial == null) s_DefaultMaterial = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
-			return s_DefaultMaterial;
 		}
 	}
 
@@ -76,11 +63,6 @@ namespace UnityEngine
 		public Vector3 position;
 		public Color32 color;
 		public Vector2 uv1;
-
-		public static UIVertex simpleVert = new UIVertex
-		{
-			position = Vector3.zero, color = new Color32(255, 255, 255, 255), uv1 = Vector2.zero
-		};
 	}
 }
 
@@ -92,22 +74,15 @@ namespace UnityEngine.UI
 		readonly List<int> m_Indices = new List<int>();
 
 		public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
-		public int currentVertCount { get { return m_Verts.Count; } }
 
-		public void AddVert(Vector3 position, Color32 color, Vector2 uv0)
-		{
-			UIVertex v = UIVertex.simpleVert;
-			v.position = position;
-			v.color = color;
-			m_Verts.Add(v);
-		}
+		public void AddVert(Vector3 position, Color32 color, Vector2 uv0) { m_Verts.Add(new UIVertex { position = position, color = color }); }
 		public void AddTriangle(int idx0, int idx1, int idx2) { m_Indices.Add(idx0); m_Indices.Add(idx1); m_Indices.Add(idx2); }
 
 		// A flat triangle list: every three vertices make a triangle.
 		public void AddUIVertexTriangleStream(List<UIVertex> verts)
 		{
 			if (verts == null) return;
-			int start = currentVertCount;
+			int start = m_Verts.Count;
 			for (int i = 0; i < verts.Count; i++) { m_Verts.Add(verts[i]); m_Indices.Add(start + i); }
 		}
 
@@ -121,6 +96,7 @@ namespace UnityEngine.UI
 
 	public abstract class Graphic : UIBehaviour
 	{
+		static Material s_DefaultUI;
 		[SerializeField] protected Material m_Material;
 		[SerializeField] Color m_Color = Color.white;
 		[SerializeField] bool m_RaycastTarget = true;
@@ -139,11 +115,14 @@ namespace UnityEngine.UI
 		// None set (null) means the default UI material.
 		public virtual Material material
 		{
-			get { return m_Material != null ? m_Material : defaultMaterial; }
+			get
+			{
+				if (m_Material != null) return m_Material;
+				if (s_DefaultUI == null) s_DefaultUI = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" };
+				return s_DefaultUI;
+			}
 			set { m_Material = value; }
 		}
-		public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
-		public static Material defaultGraphicMaterial { get { return Canvas.GetDefaultCanvasMaterial(); } }
 
 		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
@@ -159,8 +138,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		// Unity also marks layout and material dirty; neither is built here.
-		public virtual void SetAllDirty() { SetVerticesDirty(); }
 		public virtual void SetVerticesDirty()
 		{
 			if (!IsActive()) return;
@@ -170,7 +147,7 @@ namespace UnityEngine.UI
 		protected override void OnEnable()
 		{
 			base.OnEnable();
-			SetAllDirty();
+			SetVerticesDirty();
 		}
 
 		// A quad over the rect in the graphic's colour: vertices bottom-left, top-left, top-right,
@@ -219,7 +196,7 @@ namespace UnityEngine.UI
 		public Sprite sprite
 		{
 			get { return m_Sprite; }
-			set { if (m_Sprite == value) return; m_Sprite = value; SetAllDirty(); }
+			set { if (m_Sprite == value) return; m_Sprite = value; SetVerticesDirty(); }
 		}
 	}
 
@@ -272,7 +249,6 @@ namespace UnityEngine.UI
 	{
 		[SerializeField] bool m_Interactable = true;
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-		public virtual bool IsInteractable() { return m_Interactable; }
 	}
 
 	public class Button : Selectable
@@ -286,7 +262,7 @@ namespace UnityEngine.UI
 		// Stand-in only: the click Unity's event system delivers (Unity's private Button.Press).
 		public void Press()
 		{
-			if (!IsActive() || !IsInteractable()) return;
+			if (!IsActive() || !interactable) return;
 			m_OnClick.Invoke();
 		}
 	}
@@ -317,7 +293,7 @@ namespace UnityEngine.UI
 		public RectTransform viewport { get; set; }
 
 		// 0 shows the content's bottom edge, 1 its top edge.
-		public float verticalNormalizedPosition { get { return GetNormalizedPosition(1); } set { SetNormalizedPosition(value, 1); } }
+		public float verticalNormalizedPosition { set { SetNormalizedPosition(value, 1); } }
 
 		RectTransform viewRect { get { return viewport != null ? viewport : (RectTransform)transform; } }
 
@@ -348,14 +324,6 @@ namespace UnityEngine.UI
 			}
 		}
 
-		float GetNormalizedPosition(int axis)
-		{
-			float viewMin, viewSize, contentMin, contentSize;
-			GetBounds(axis, out viewMin, out viewSize, out contentMin, out contentSize);
-			if (contentSize <= viewSize) return viewMin > contentMin ? 1 : 0;
-			return (viewMin - contentMin) / (contentSize - viewSize);
-		}
-
 		void SetNormalizedPosition(float value, int axis)
 		{
 			float viewMin, viewSize, contentMin, contentSize;
@@ -374,40 +342,19 @@ namespace UnityEngine.UI
 	[RequireComponent(typeof(Canvas))]
 	public class GraphicRaycaster : BaseRaycaster
 	{
-		Canvas canvas { get { return GetComponent<Canvas>(); } }
-
-		public override Camera eventCamera
-		{
-			get
-			{
-				Canvas c = canvas;
-				if (c.renderMode == RenderMode.ScreenSpaceOverlay || (c.renderMode == RenderMode.ScreenSpaceCamera && c.worldCamera == null)) return null;
-				return c.worldCamera != null ? c.worldCamera : Camera.main;
-			}
-		}
-
 		// Hits the active, enabled raycast-target graphics drawn by this canvas (not those under a nested
 		// canvas) whose rectangle contains the pointer; topmost (drawn last, later in the hierarchy) first.
+		// Every canvas here is Screen Space Overlay: no camera.
 		public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
 		{
-			Canvas c = canvas;
+			Canvas c = GetComponent<Canvas>();
 			if (c == null) return;
-			Camera cam = eventCamera;
 			Graphic[] graphics = c.GetComponentsInChildren<Graphic>();
 			for (int depth = graphics.Length - 1; depth >= 0; depth--)
 			{
 				Graphic g = graphics[depth];
 				if (!g.IsActive() || !g.raycastTarget || g.rectTransform == null || g.canvas != c) continue;
-				if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, cam)) continue;
-				float distance = 0;
-				if (cam != null && c.renderMode != RenderMode.ScreenSpaceOverlay)
-				{
-					Ray ray = cam.ScreenPointToRay(eventData.position);
-					Transform t = g.transform;
-					distance = Vector3.Dot(t.forward, t.position - ray.origin) / Vector3.Dot(t.forward, ray.direction);
-					if (distance < 0) continue;
-				}
-				resultAppendList.Add(new RaycastResult());
+				if (RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, null)) resultAppendList.Add(new RaycastResult());
 			}
 		}
 	}

@@ -14,9 +14,9 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		// Stand-in only: the calls a scene wires in the inspector (Unity's persistent calls), as delegates:
-		// a UnityAction with the event's arguments, or a plain UnityAction. Instantiate copies them (pointing
-		// at the clones; not for an event class declared outside this library, whose clone has none) and they
-		// run before the runtime listeners.
+		// a UnityAction with the event's arguments. Instantiate copies them (pointing at the clones; not for
+		// an event class declared outside this library without [Serializable], whose clone has none) and
+		// they run before the runtime listeners.
 		public List<Delegate> persistentCalls = new List<Delegate>();
 
 		// Listeners added by script; as in Unity, Instantiate does not copy them.
@@ -30,7 +30,7 @@ namespace UnityEngine.Events
 		// Invoke. A call whose target object was destroyed is skipped, as in Unity.
 		protected IEnumerable<Delegate> PrepareInvoke()
 		{
-			List<Delegate> all = new List<Delegate>(persistentCalls ?? new List<Delegate>());
+			List<Delegate> all = new List<Delegate>(persistentCalls);
 			all.AddRange(calls);
 			foreach (Delegate call in all)
 				if (call != null && !(call.Target is Object o && o == null))
@@ -55,10 +55,7 @@ namespace UnityEngine.Events
 		public void Invoke(T0 arg0)
 		{
 			foreach (Delegate call in PrepareInvoke())
-			{
-				if (call is UnityAction<T0> action) action(arg0);
-				else ((UnityAction)call)();
-			}
+				((UnityAction<T0>)call)(arg0);
 		}
 	}
 
@@ -68,10 +65,7 @@ namespace UnityEngine.Events
 		public void Invoke(T0 arg0, T1 arg1)
 		{
 			foreach (Delegate call in PrepareInvoke())
-			{
-				if (call is UnityAction<T0, T1> action) action(arg0, arg1);
-				else ((UnityAction)call)();
-			}
+				((UnityAction<T0, T1>)call)(arg0, arg1);
 		}
 	}
 }
@@ -80,12 +74,9 @@ namespace UnityEngine.EventSystems
 {
 	public abstract class UIBehaviour : MonoBehaviour
 	{
-		protected virtual void Awake() { }
 		protected virtual void OnEnable() { }
 		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
-		protected virtual void OnValidate() { }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 
@@ -107,6 +98,5 @@ namespace UnityEngine.EventSystems
 	public abstract class BaseRaycaster : UIBehaviour
 	{
 		public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
-		public abstract Camera eventCamera { get; }
 	}
 }

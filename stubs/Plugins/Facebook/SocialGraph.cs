@@ -22,7 +22,6 @@ namespace Facebook.Unity
 			public DateTime created;
 		}
 
-		const string DefaultPlayerId = "1000";
 		const string DefaultPlayerName = "Player";
 
 		internal static readonly Dictionary<string, User> users = new Dictionary<string, User>();
@@ -30,7 +29,7 @@ namespace Facebook.Unity
 		static int lastRequest;
 
 		// The user FB.LogInWithReadPermissions logs in as; created as "Player" on first use if not added.
-		public static string PlayerId = DefaultPlayerId;
+		public const string PlayerId = "1000";
 
 		// What the player shared, one entry per FB.ShareLink (title, description and link, one line each).
 		public static readonly List<string> Shares = new List<string>();
@@ -74,7 +73,6 @@ namespace Facebook.Unity
 			requests.Clear();
 			Shares.Clear();
 			lastRequest = 0;
-			PlayerId = DefaultPlayerId;
 			AccessToken.CurrentAccessToken = null;
 		}
 
@@ -91,7 +89,7 @@ namespace Facebook.Unity
 		}
 
 		// GET "ID" / "ID?fields=name,picture", "ID/friends", "ID/apprequests" ("me" is the logged-in player),
-		// GET and DELETE "REQUESTID". Anything else: null with error set.
+		// DELETE "REQUESTID". Anything else: null with error set.
 		internal static Dictionary<string, object> Answer(string query, HttpMethod method, out string error)
 		{
 			error = null;
@@ -110,10 +108,6 @@ namespace Facebook.Unity
 			{
 				requests.Remove(request);
 				return new Dictionary<string, object> { { "success", true } };
-			}
-			if (request != null && parts.Length == 1 && method == HttpMethod.GET)
-			{
-				return RequestEntry(request);
 			}
 			if (user != null && parts.Length == 1 && method == HttpMethod.GET)
 			{

@@ -5,19 +5,13 @@ using UnityEngine;
 
 public static class Interpolate
 {
+	// An open curve only: the callers never ask for a loop.
 	public static IEnumerable<Vector3> NewCatmullRom(Vector3[] points, int slices, bool loop)
 	{
-		int count = points.Length;
-		if (count < 2)
-		{
-			foreach (Vector3 p in points) yield return p;
-			yield break;
-		}
-		int segments = loop ? count : count - 1;
 		yield return points[0];
-		for (int s = 0; s < segments; s++)
+		for (int s = 0; s < points.Length - 1; s++)
 		{
-			Vector3 p0 = Point(points, s - 1, loop), p1 = Point(points, s, loop), p2 = Point(points, s + 1, loop), p3 = Point(points, s + 2, loop);
+			Vector3 p0 = Point(points, s - 1), p1 = Point(points, s), p2 = Point(points, s + 1), p3 = Point(points, s + 2);
 			for (int i = 1; i <= slices; i++)
 			{
 				float t = i / (float)slices, t2 = t * t, t3 = t2 * t;
@@ -26,10 +20,5 @@ public static class Interpolate
 		}
 	}
 
-	static Vector3 Point(Vector3[] points, int i, bool loop)
-	{
-		int n = points.Length;
-		if (loop) return points[((i % n) + n) % n];
-		return points[Mathf.Clamp(i, 0, n - 1)];
-	}
+	static Vector3 Point(Vector3[] points, int i) { return points[Mathf.Clamp(i, 0, points.Length - 1)]; }
 }
