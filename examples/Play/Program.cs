@@ -144,7 +144,7 @@ public static class Play
 		if (!go.activeInHierarchy) return;
 		List<string> parts = new List<string>();
 		Text text = go.GetComponent<Text>();
-		if (text != null) parts.Add("\"" + text.text + "\"");
+		if (text != null) parts.Add("\"" + text.text.Replace("\n", "\\n") + "\"");
 		TMP_Text tmp = go.GetComponent<TMP_Text>();
 		if (tmp != null) parts.Add("\"" + tmp.text + "\"");
 		TextMesh mesh = go.GetComponent<TextMesh>();
