@@ -47,8 +47,13 @@ public static class Play
 				using (TcpClient c = server.AcceptTcpClient())
 				using (StreamReader r = new StreamReader(c.GetStream()))
 				{
-					while (!string.IsNullOrEmpty(r.ReadLine())) { }
-					c.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+					// A client that goes away mid-answer doesn't stop the server.
+					try
+					{
+						while (!string.IsNullOrEmpty(r.ReadLine())) { }
+						c.GetStream().Write(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\nConnection: close\r\n\r\n"));
+					}
+					catch (IOException) { }
 				}
 		}) { IsBackground = true }.Start();
 		Environment.SetEnvironmentVariable("HTTP_PROXY", "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);

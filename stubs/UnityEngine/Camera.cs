@@ -1,5 +1,6 @@
 // Plain stand-in for Unity's Camera (UnityEngine.dll): projection maths only, no renderer.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -17,8 +18,7 @@ namespace UnityEngine
 		public int cullingMask = -1;
 		public RenderTexture targetTexture;
 		float fixedAspect = -1f;
-		List<CameraEvent> bufferEvents = new List<CameraEvent>();
-		List<CommandBuffer> buffers = new List<CommandBuffer>();
+		List<KeyValuePair<CameraEvent, CommandBuffer>> buffers = new List<KeyValuePair<CameraEvent, CommandBuffer>>();
 
 		// The first enabled camera tagged "MainCamera" on an active object.
 		public static Camera main
@@ -62,16 +62,8 @@ namespace UnityEngine
 
 		public void Render() { }
 
-		public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer) { bufferEvents.Add(evt); buffers.Add(buffer); }
-		public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer)
-		{
-			for (int i = buffers.Count - 1; i >= 0; i--) if (bufferEvents[i] == evt && buffers[i] == buffer) { bufferEvents.RemoveAt(i); buffers.RemoveAt(i); }
-		}
-		public CommandBuffer[] GetCommandBuffers(CameraEvent evt)
-		{
-			List<CommandBuffer> found = new List<CommandBuffer>();
-			for (int i = 0; i < buffers.Count; i++) if (bufferEvents[i] == evt) found.Add(buffers[i]);
-			return found.ToArray();
-		}
+		public void AddCommandBuffer(CameraEvent evt, CommandBuffer buffer) { buffers.Add(new KeyValuePair<CameraEvent, CommandBuffer>(evt, buffer)); }
+		public void RemoveCommandBuffer(CameraEvent evt, CommandBuffer buffer) { buffers.RemoveAll(b => b.Key == evt && b.Value == buffer); }
+		public CommandBuffer[] GetCommandBuffers(CameraEvent evt) { return buffers.Where(b => b.Key == evt).Select(b => b.Value).ToArray(); }
 	}
 }
