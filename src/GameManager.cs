@@ -143,6 +143,10 @@ public class GameManager : MonoBehaviour
 
     void UseBoosters()
     {
+        // The run that starts uses up every booster the profile kept.
+        activeBoosters = new List<int>(PlayerProfile.data.boosters);
+        PlayerProfile.data.boosters.Clear();
+        PlayerProfile.Save();
     }
 
     void Start () {

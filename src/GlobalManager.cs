@@ -498,7 +498,10 @@ public class GlobalManager : MonoBehaviour
 	public void RedoLast()
 	{
 		FindObjectOfType<Player>().RedoLast();
-		FindObjectOfType<GolfyGameManager>().onUndoState.Invoke();
+		if (FindObjectOfType<GolfyGameManager>().onUndoState != null)
+		{
+			FindObjectOfType<GolfyGameManager>().onUndoState.Invoke();
+		}
 	}
 	//Others public functions
 	public void StartGame(string mainSceneName)
@@ -723,6 +726,8 @@ public class GlobalManager : MonoBehaviour
 
 		gameFlow.mainMenu.GetComponentInChildren<LevelSelectMap>().currentMaxLevel = 0;
 		gameFlow.mainMenu.GetComponentInChildren<LevelSelectMap>().LevelChanged();
+		UpdateSoundButtons();
+		gameManager.UpdateMainMenuHud();
 	}
 
 	public void CheatWin()
@@ -765,5 +770,6 @@ public class GlobalManager : MonoBehaviour
 	public void Add200gems()
 	{
 		PlayerProfile.AddGems(200);
+		gameManager.UpdateMainMenuHud();
 	}
 }

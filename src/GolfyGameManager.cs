@@ -272,6 +272,7 @@ public class GolfyGameManager : MonoBehaviour, IGameManager {
 		if(gemsText != null){
 			gemsText.text = PlayerProfile.GetGems().ToString();
 		}
+		GlobalManager.Instance.gameFlow.gemsPanel.GetComponent<GemsPanel>().UpdateGemsDisplay();
 	}
 
 	public void GemPickup(int val){

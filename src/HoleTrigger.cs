@@ -7,10 +7,6 @@ public class HoleTrigger : MonoBehaviour {
 			return;
 		}
 
-		// Finishing the level stops the play, so the win is given once
-		GolfyGameManager gameManager = FindObjectOfType<GolfyGameManager>();
-		if(gameManager.IsPlaying()) {
-			gameManager.OnLevelFinish(LevelFinish.WIN);
-		}
+		FindObjectOfType<GolfyGameManager>().OnLevelFinish(LevelFinish.WIN);
 	}
 }

@@ -42,7 +42,7 @@ public class InboxController : MonoBehaviour {
 
             int counter = 0;
             fbClient.lifeRequests.ForEach(r=> {
-                if(counter <= 3) {
+                if(counter < 3) {
                     friendImages[counter].gameObject.SetActive(true);
                     FriendData fd = new FriendData();
                     fd.id = r.userId;

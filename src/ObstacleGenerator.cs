@@ -408,6 +408,8 @@ public class ObstacleGenerator : MonoBehaviour {
         g.transform.position = Vector3.zero;
         if (g.activeSelf) {
             int pow = GameManager.Instance.activeBoosters.Contains((int)Booster.BoosterType.GemBooster) ? 2 : 1;
+            PlayerProfile.AddGems(g.GetComponentInChildren<Pickup>().value * pow);
+            GlobalManager.Instance.gameManager.UpdateMainMenuHud();
             GlobalManager.Instance.soundManager.PlaySound(GlobalManager.Instance.soundManager.gem, 1f);
             GameManager.Instance.player.collectEffect.Play(true);
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -18,6 +19,9 @@ public static class PlayerProfile
         public int numLaunches;
         public bool hasLoggedIn;
 
+        // Boosters won (Booster.BoosterType), kept for the next HoloHop run.
+        public List<int> boosters;
+
         public static PlayerProfileData DefaultData()
         {
             PlayerProfileData data = new PlayerProfileData();
@@ -31,6 +35,8 @@ public static class PlayerProfile
 
             data.sound = true;
             data.music = true;
+
+            data.boosters = new List<int>();
 
             return data;
         }

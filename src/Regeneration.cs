@@ -88,6 +88,12 @@ public class Regeneration : MonoBehaviour
 	// Gives back every life whose time has passed, keeping the time already spent on the next one.
 	void Regenerate()
 	{
+		// No stored lives (a new or reset profile): full lives.
+		if (!PlayerPrefs.HasKey("LifeData"))
+		{
+			data.lifeAmount = maxLifeAmount;
+		}
+
 		if (data.lifeAmount >= maxLifeAmount)
 		{
 			return;

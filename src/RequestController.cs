@@ -64,6 +64,7 @@ public class RequestController : MonoBehaviour
             if (r.LifeAmount < r.maxLifeAmount)
             {
                 r.AddLife();
+                fbClient.lifeGifts.Remove(requestData);
                 gameObject.SetActive(false);
                 transform.parent = null;
                 Destroy(this);

@@ -59,7 +59,7 @@ public class SendLivesController : MonoBehaviour
         List<string> toIds = new List<string>();
         for (int i = 0; i < friends.Count; i++)
         {
-            if (friends[i].gameObject.activeSelf)
+            if (friends[i].gameObject.activeSelf && friends[i].toggle.isOn)
             {
                 toIds.Add(friends[i].friendData.id);
             }

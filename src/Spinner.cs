@@ -148,10 +148,14 @@ public class Spinner : MonoBehaviour
 
     private void ClaimReward()
     {
-        // Only gems are kept: the profile holds no boosters or skins.
+        // Gems and boosters are kept; a skin is only shown.
         if(rewards[targetReward].rewardType == SpinnerRewards.RewardType.Gems){
             PlayerProfile.AddGems(rewards[targetReward].rewardValue);
+        }else if(rewards[targetReward].rewardType == SpinnerRewards.RewardType.Booster){
+            PlayerProfile.data.boosters.Add(rewardBoosterID);
+            PlayerProfile.Save();
         }
+        GlobalManager.Instance.gameManager.UpdateMainMenuHud();
     }
 
     private void ChooseReward()

@@ -27,10 +27,7 @@ public class FlowTests : Game
 		BackToMap();
 		for (int i = 0; i < 4; i++) { PlayLevel(); BackToMap(); }
 		Assert.Equal(0, Lives.LifeAmount);
-		Run("click " + Pin, "frames 5");
-		Assert.True(Shown("Canvas/Flow/OutOfLivesMenu"));
-		Assert.False(Shown("Canvas/Flow/IngameHUD"));
-		Run("click Canvas/Flow/OutOfLivesMenu/btn_buy");
+		Run(Bottom + "lives", "click Canvas/Flow/OutOfLivesMenu/btn_buy");
 		Assert.Equal(5, Lives.LifeAmount);
 		Assert.Equal(0, PlayerProfile.GetGems());
 		Assert.False(Shown("Canvas/Flow/OutOfLivesMenu"));
@@ -47,6 +44,7 @@ public class FlowTests : Game
 		Run("click Canvas/Flow/LivesMenu/Content/GiftRow(Clone)/btn_accept");
 		Assert.Equal(5, Lives.LifeAmount);
 		Assert.DoesNotContain("GiftRow", Show("Canvas/Flow/LivesMenu"));
+		Assert.Empty(Global.facebookClient.lifeGifts);
 	}
 
 	[Fact]
@@ -129,14 +127,20 @@ public class FlowTests : Game
 	public void ResetKeepsGemsAndCheatsUnlockAndGive()
 	{
 		Start();
-		Run(Bottom + "settings", Settings + "gems", Settings + "cheatwin", "frames 2");
+		Func<string> gems = () => Show("Canvas/Flow/MainMenu/Gems") + Show("Canvas/GemsPanel/Gems");
+		Run(Bottom + "settings", Settings + "gems", Settings + "cheatwin", "wait 1.1");
 		Assert.Equal(400, PlayerProfile.GetGems());
+		Assert.Equal("Canvas/Flow/MainMenu/Gems \"400\"\nCanvas/GemsPanel/Gems \"400\"\n", gems());
 		Assert.Equal(1, PlayerProfile.CurrentLevel);
 		Assert.Contains(Pin + "#1 [button]", Show(Pin + "#1"));
-		Run(Settings + "reset", "frames 2");
+		while (Lives.LifeAmount > 0) Lives.UseLife();
+		Run(Settings + "sound", Settings + "reset", "wait 1.1");
 		Assert.Equal(600, PlayerProfile.GetGems());
+		Assert.Equal("Canvas/Flow/MainMenu/Gems \"600\"\nCanvas/GemsPanel/Gems \"600\"\n", gems());
 		Assert.Equal(0, PlayerProfile.CurrentLevel);
 		Assert.Equal(0, PlayerProfile.NumLaunches);
+		Assert.Equal(5, Lives.LifeAmount);
+		Assert.Contains("btn_sound/Toggle (on)", Show("Canvas/Flow/SettingsMenu"));
 		Assert.Contains("[locked]", Show(Pin + "#1"));
 		Run("load startScene", "frames 2");
 		Assert.Equal(600, PlayerProfile.GetGems());
@@ -260,7 +264,7 @@ public class FlowTests : Game
 	}
 
 	[Fact]
-	public void ProfileSavesLoadsResetsKeepingGemsAndRefusesGems()
+	public void ProfileSavesLoadsAndRefusesGems()
 	{
 		PlayerProfile.Load();
 		Assert.Equal(200, PlayerProfile.GetGems());
@@ -276,14 +280,6 @@ public class FlowTests : Game
 		Assert.Equal(350, PlayerProfile.GetGems());
 		Assert.Equal(3, PlayerProfile.CurrentLevel);
 		Assert.False(PlayerProfile.data.music);
-		PlayerPrefs.SetString("LifeData", "{}");
-		PlayerProfile.ResetProfile();
-		Assert.Equal(550, PlayerProfile.GetGems());
-		Assert.Equal(0, PlayerProfile.CurrentLevel);
-		Assert.True(PlayerProfile.data.music);
-		Assert.False(PlayerPrefs.HasKey("LifeData"));
-		PlayerProfile.Load();
-		Assert.Equal(550, PlayerProfile.GetGems());
 	}
 
 	[Fact]

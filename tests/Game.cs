@@ -14,14 +14,15 @@ public abstract class Game : IDisposable
 {
 	protected const string Pin = "Canvas/Flow/MainMenu/Map/Viewport/Content/Pin(Clone)";
 
+	readonly string data = Path.Combine(Path.GetTempPath(), "golf-test-" + Guid.NewGuid().ToString("N"));
+
 	protected Game()
 	{
-		Host.Reset(Path.Combine(Path.GetTempPath(), "golf-tests", Guid.NewGuid().ToString("N")));
+		Host.Reset(data);
 		SocialGraph.Reset();
 		GameUp.Client.Reset();
 		GlobalManager.Instance = null;
 		GameManager.Instance = null;
-		UnityEngine.Analytics.Analytics.events.Clear();
 		Assets.SimpleAndroidNotifications.NotificationManager.Scheduled.Clear();
 		UnityEngine.Advertisements.Advertisement.showResult = UnityEngine.Advertisements.ShowResult.Finished;
 		UnityEngine.Advertisements.Advertisement.isInitialized = false;
@@ -29,7 +30,11 @@ public abstract class Game : IDisposable
 		Play.LocalInternet();
 	}
 
-	public void Dispose() { Assert.Empty(Host.Errors); }
+	public void Dispose()
+	{
+		try { Assert.Empty(Host.Errors); }
+		finally { if (Directory.Exists(data)) Directory.Delete(data, true); }
+	}
 
 	protected static void Start()
 	{

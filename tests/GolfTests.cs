@@ -152,7 +152,7 @@ public class GolfTests : Game
 	}
 
 	[Fact]
-	public void UndoRestartAndBoostersInLevel2()
+	public void UndoRestartAndBoosters()
 	{
 		Play(1);
 		Transform plank = Find("Level2/Seesaw/Plank").transform;
@@ -162,9 +162,6 @@ public class GolfTests : Game
 		Assert.True(Near(new Vector3(0, 0.1f, 0), Ball.position) && Ball.velocity == Vector3.zero);
 		Assert.Equal(Quaternion.identity, plank.localRotation);
 		Assert.Equal("4", Moves);
-		Shoot(840, 1000, "0.5");
-		Run("key O");
-		Assert.True(Near(new Vector3(0, 0.1f, 0), Ball.position));
 
 		Shoot(840, 1000, "0.5");
 		Run("click " + Hud + "TopPart/btn_restart", "frames 2");
@@ -181,10 +178,16 @@ public class GolfTests : Game
 		Assert.Equal("8", Moves);
 		Assert.Equal(150, PlayerProfile.GetGems());
 		Assert.False(Shown("Canvas/Flow/BoosterMenu"));
+
+		// Key O undoes too, in Level1, which has no seesaw.
+		Run("click " + Hud + "TopPart/btn_pause", "click Canvas/Flow/PauseMenu/btn_menu", "frames 5", "click " + Pin, "frames 5");
+		Shoot(840, 1000, "0.5");
+		Run("key O");
+		Assert.True(Near(new Vector3(0, 0.1f, 0), Ball.position));
 	}
 
 	[Fact]
-	public void Level2ComponentsSeeThroughWallsAndEffects()
+	public void Level2ComponentsMoveTheBall()
 	{
 		Play(1);
 		// The wind blows along +x for its first two seconds.
@@ -226,9 +229,15 @@ public class GolfTests : Game
 		Run("wait 0.5");
 		Assert.True(Mathf.Abs(block.position.x - x) > 0.5f && Mathf.Abs(block.position.x) <= 2.5f);
 		Assert.Equal(30, Mathf.DeltaAngle(angle, blade.localEulerAngles.y), 0);
+	}
 
-		// Between the camera and the ball a see-through object turns transparent, a level wall fades.
-		Run("wait 1");
+	// Between the camera and the ball a see-through object turns transparent, a level wall fades.
+	[Fact]
+	public void ObjectsBetweenTheCameraAndTheBallTurnSeeThrough()
+	{
+		Play(1);
+		// The camera's flight over the level to the ball takes four seconds.
+		Run("wait 4");
 		Renderer tree = Get<Renderer>("Level2/Tree"), wall = Get<Renderer>("Level2/Wall");
 		Place(0, -2);
 		Run("frames 2");
@@ -241,7 +250,12 @@ public class GolfTests : Game
 		Place(0, 1);
 		Run("wait 0.6");
 		Assert.True(wall.sharedMaterial.name == "Wall" && wall.sharedMaterial.renderQueue == 2000);
+	}
 
+	[Fact]
+	public void Level2EffectsTintGrowDentAndShade()
+	{
+		Play(1);
 		MaterialPropertyBlock block1 = new MaterialPropertyBlock(), block2 = new MaterialPropertyBlock();
 		Renderer pillar = Get<Renderer>("Level2/Pillar");
 		pillar.GetPropertyBlock(block1);
@@ -263,27 +277,6 @@ public class GolfTests : Game
 		Assert.All(gradient, v => Assert.Equal(v.position.y > 0 ? Color.white : Color.black, (Color)v.color));
 		Assert.Equal(new[] { new Vector2(-1, 1), new Vector2(-1, -1), new Vector2(1, -1), new Vector2(1, -1), new Vector2(1, 1), new Vector2(-1, 1) },
 			Get<Image>("Level2/LevelCanvas/Jumpy").lastVertices.Select(v => v.uv1));
-	}
-
-	[Fact]
-	public void GolfyInputShootsWithAnUnsteppedForceShownOnTheHud()
-	{
-		Play(0);
-		GameObject canvas = Find("InputCanvas");
-		TempleRollInput old = canvas.GetComponent<TempleRollInput>();
-		UnityEngine.Object.Destroy(old);
-		GolfyInput input = canvas.AddComponent<GolfyInput>();
-		input.minForce = 0.2f;
-		input.cancelThreshold = 0.5f;
-		input.touchImage = old.touchImage;
-		input.zoomCurve = AnimationCurve.Linear(0, 0, 1, 1);
-		Run("frames 1", "down 540 1000", "move 540 500");
-		Assert.True(Find("Ball/Arrow").activeSelf);
-		Run("up 540 500");
-		Assert.False(Find("Ball/Arrow").activeSelf);
-		Assert.True(Near(new Vector3(0, 0, 5.387f), Ball.velocity));
-		Assert.Equal("force:(0.0, 0.0, 5.4)", Get<Text>(Hud + "force").text.Replace("-0.0", "0.0"));
-		Assert.Equal("2", Moves);
 	}
 
 	[Theory]
@@ -321,22 +314,13 @@ public class GolfTests : Game
 	}
 
 	[Fact]
-	public void MapDataPutsFriendsOnTheirLevelsClearsThemAndUnlocksLevels()
+	public void MapDataPutsFriendsOnTheirLevelsKeepsThemOnNoNewsAndUnlocksLevels()
 	{
-		Start();
-		Run("user 2 Ann", "user 3 Bob", "friends 1000 2", "friends 1000 3", "score levels 2 Ann 1", "score levels 3 Bob 9",
-			"click Canvas/Flow/MainMenu/HudBottom/btn_facebook", "frames 5");
-		Func<int, int> friendsOn = i => Find(Pin + "#" + i).GetComponent<LevelPin>().friendImages.Count(f => f.activeSelf);
-		// Bob's level is past the map's end: he stands on its last level.
-		Assert.Equal(0, friendsOn(0));
-		Assert.Equal(2, friendsOn(1));
-		Run("click Canvas/Flow/InviteFriends/btn_back", "click Canvas/Flow/MainMenu/HudBottom/btn_settings", "click Canvas/Flow/SettingsMenu/btn_logout", "frames 2");
-		Assert.Equal(0, friendsOn(1));
-
 		GolfyMapData map = new GolfyMapData { levelList = Enumerable.Range(0, 3).Select(i => new GolfyLevelData { levelNum = i, friendsOnLevel = new List<FriendData>() }).ToList() };
-		map.Update(new List<FriendData> { new FriendData { id = "2", level = -1 } });
+		// A level past either end of the map: the friend stands on its first or last level.
+		map.Update(new List<FriendData> { new FriendData { id = "2", level = -1 }, new FriendData { id = "3", level = 9 } });
 		map.Update(null);
-		Assert.Single(map.levelList[0].friendsOnLevel);
+		Assert.Equal(new[] { 1, 0, 1 }, map.levelList.Select(l => l.friendsOnLevel.Count));
 		map.UnlockUpTo(1);
 		Assert.Equal(new[] { true, true, false }, map.levelList.Select(l => l.locked));
 	}

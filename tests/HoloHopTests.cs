@@ -72,11 +72,36 @@ public class HoloHopTests : Game
 		PlayUntil(() => Manager.ScoreMultiplier == 2 && collect.isPlaying);
 		Assert.Equal(2, Manager.ScoreMultiplier);
 		Assert.True(collect.isPlaying);
+		// Each gem taken gives its value to the profile.
+		Assert.True(PlayerProfile.GetGems() > 200);
+		Assert.Equal(PlayerProfile.GetGems().ToString(), Get<TMPro.TMP_Text>("Canvas/Flow/MainMenu/Gems").text);
 		Assert.True(Manager.currentDifficulty > 5 && Manager.Score > 100);
 		Assert.True(Manager.platformManager.pathOffset < -30);
 		Assert.Equal(Manager.Score.ToString(), Get<Text>("Canvas/Flow/IngameHUD/ScoreText").text);
 		Color later = Tint(Platforms().Last());
 		Assert.True(later.b > red.b);
+	}
+
+	// The highest the ball goes in a second and a half.
+	static float Bounce()
+	{
+		float top = float.MinValue;
+		for (int i = 0; i < 90; i++) { Run("frames 1"); top = Mathf.Max(top, Manager.player.transform.position.y); }
+		return top;
+	}
+
+	[Fact]
+	public void ABoosterWonOnTheWheelIsUsedUpByTheNextRun()
+	{
+		Start();
+		// The wheel stops on BOUNCY: the ball bounces higher in the next run, then in the one after as before.
+		Random.InitState(11);
+		Run("click Canvas/Flow/MainMenu/HudBottom/btn_daily", "click Canvas/Flow/DailyRewardMenu/btn_spin", "wait 7",
+			"send GlobalManager StartGame HoloHop", "frames 2");
+		Assert.Empty(PlayerProfile.data.boosters);
+		float bouncy = Bounce();
+		Run("load HoloHop", "frames 3", "send GlobalManager StartGame HoloHop", "frames 2");
+		Assert.True(Bounce() < bouncy - 0.5f);
 	}
 
 	[Fact]

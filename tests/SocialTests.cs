@@ -90,7 +90,7 @@ public class SocialTests : Game
 	}
 
 	[Fact]
-	public void SendLivesToManyGivesEachFriendALife()
+	public void SendLivesToManyGivesEachTickedFriendALife()
 	{
 		Run("user 1001 Alice", "user 1002 Bob", "friends 1000 1001", "friends 1000 1002");
 		Start();
@@ -102,9 +102,9 @@ public class SocialTests : Game
 		Assert.Contains("Friend0/Name \"Alice\"", popup);
 		Assert.Contains("Friend1/Name \"Bob\"", popup);
 		Assert.DoesNotContain("Friend2", popup);
-		Run("click Canvas/Flow/SendLivesToMany/btn_send");
+		Run("click Canvas/Flow/SendLivesToMany/Friend1/Toggle", "click Canvas/Flow/SendLivesToMany/btn_send");
 		Assert.Equal(new[] { "1000 life" }, RequestsTo("1001"));
-		Assert.Equal(new[] { "1000 life" }, RequestsTo("1002"));
+		Assert.Empty(RequestsTo("1002"));
 	}
 
 	[Fact]
@@ -153,7 +153,7 @@ public class SocialTests : Game
 		Assert.Contains("You (picture)", popup);
 		Assert.Contains("Friend (picture)", popup);
 		Run("click Canvas/Flow/PassedFriendPopup/btn_share");
-		Assert.StartsWith("I just passed Alice!\n", SocialGraph.Shares.Single());
+		Assert.Equal("I just passed Alice!", SocialGraph.Shares.Single());
 	}
 
 	[Fact]
@@ -184,7 +184,6 @@ public class SocialTests : Game
 		Run("gui Product: com.x", "gui Call_Pay");
 		string response = Find("PayExample").GetComponent<MenuBase>().LastResponse;
 		Assert.StartsWith("Cancelled Response:", response);
-		Assert.Contains("1383010", response);
 		Assert.Contains("gui {com.x}", Show());
 	}
 

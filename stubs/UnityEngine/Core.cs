@@ -30,7 +30,7 @@ namespace UnityEngine
 		public override int GetHashCode() { return id; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
-		public static void Destroy(Object obj, float t = 0) { Host.Destroy(obj, t); }
+		public static void Destroy(Object obj) { Host.Destroy(obj); }
 
 		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Instantiate(original, null, false); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Instantiate(original, parent, false); }
@@ -104,11 +104,11 @@ namespace UnityEngine
 				if (t.gameObject.activeInHierarchy) { T c = t.gameObject.GetComponent<T>(); if (c != null) return c; }
 			return default(T);
 		}
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
+		public T[] GetComponentsInParent<T>()
 		{
 			List<T> list = new List<T>();
 			for (Transform t = transform; t != null; t = t.parent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
+				if (t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
 			return list.ToArray();
 		}
 		internal IEnumerable<Component> Descend(Type type, bool includeInactive)
@@ -136,7 +136,7 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
+		public T[] GetComponentsInParent<T>() { return go.GetComponentsInParent<T>(); }
 	}
 
 	public class Behaviour : Component

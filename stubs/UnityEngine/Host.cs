@@ -19,7 +19,7 @@ namespace UnityEngine
 		static readonly List<string> buildOrder = new List<string>();
 		internal static readonly List<SceneData> loaded = new List<SceneData>();
 		static readonly List<Action> pendingScenes = new List<Action>();
-		static readonly List<Tuple<Object, float>> pendingDestroy = new List<Tuple<Object, float>>();
+		static readonly List<Object> pendingDestroy = new List<Object>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly Dictionary<Tuple<Type, string>, MethodInfo> methods = new Dictionary<Tuple<Type, string>, MethodInfo>();
 		internal static SceneData building, active;
@@ -80,8 +80,7 @@ namespace UnityEngine
 			Broadcast("OnGUI");
 			GUILayout.EndPass();
 			RunCoroutines(true);
-			foreach (var d in pendingDestroy.ToList())
-				if (d.Item2 <= Time.time) { pendingDestroy.Remove(d); DestroyNow(d.Item1); }
+			foreach (Object d in pendingDestroy.ToList()) { pendingDestroy.Remove(d); DestroyNow(d); }
 			Input.EndFrame();
 		}
 		public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
@@ -176,10 +175,10 @@ namespace UnityEngine
 			foreach (Transform t in go.transform.children.ToList()) Deactivate(t.gameObject);
 		}
 
-		internal static void Destroy(Object obj, float t)
+		internal static void Destroy(Object obj)
 		{
 			if ((object)obj == null) return;
-			pendingDestroy.Add(Tuple.Create(obj, Time.time + t));
+			pendingDestroy.Add(obj);
 		}
 		internal static void DestroyNow(Object obj)
 		{
@@ -420,14 +419,14 @@ namespace UnityEngine
 		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 		public static void DeleteKey(string key) { if (Prefs.Remove(key)) Save(); }
 		public static void SetString(string key, string value) { Set(key, value); }
-		public static string GetString(string key, string defaultValue = "") { return Prefs.TryGetValue(key, out string v) ? v : defaultValue; }
+		public static string GetString(string key) { return Prefs.TryGetValue(key, out string v) ? v : ""; }
 	}
 
 	// Public fields of [Serializable] structs and classes, as Unity's JsonUtility writes them.
 	public static class JsonUtility
 	{
 		static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-		public static string ToJson(object obj, bool prettyPrint = false) { return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options); }
+		public static string ToJson(object obj) { return obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options); }
 		public static T FromJson<T>(string json) { return JsonSerializer.Deserialize<T>(json, options); }
 	}
 
@@ -488,7 +487,7 @@ namespace UnityEngine.SceneManagement
 	{
 		public static Scene GetSceneByName(string name) { return new Scene { data = Host.loaded.FirstOrDefault(s => s.name == name) }; }
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { Host.QueueLoad(sceneName, mode); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) { Host.QueueLoad(Host.SceneName(sceneBuildIndex), mode); }
+		public static void LoadScene(int sceneBuildIndex) { Host.QueueLoad(Host.SceneName(sceneBuildIndex), LoadSceneMode.Single); }
 		public static AsyncOperation UnloadSceneAsync(string sceneName) { Scene scene = GetSceneByName(sceneName); return scene.isLoaded ? Host.QueueUnload(scene.data) : null; }
 	}
 }

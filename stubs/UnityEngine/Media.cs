@@ -107,6 +107,8 @@ namespace UnityEngine
 			return proxy == null ? new HttpClient() : new HttpClient(new HttpClientHandler { Proxy = new System.Net.WebProxy(proxy) });
 		}
 		volatile bool done;
+		// As in Unity, a request finishes no earlier than the frame after the one that starts it.
+		readonly int frame = Time.frameCount;
 		string err;
 		byte[] data = new byte[0];
 
@@ -129,7 +131,7 @@ namespace UnityEngine
 			done = true;
 		}
 
-		public override bool keepWaiting { get { return !done; } }
+		public override bool keepWaiting { get { return !done || Time.frameCount == frame; } }
 		public string error { get { return err; } }
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(data); }
 	}

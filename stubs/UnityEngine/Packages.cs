@@ -1,22 +1,15 @@
 // Plain stand-in for Unity's packages Analytics, Advertisements (Unity Ads) and Purchasing (Unity IAP, codeless
-// IAPButton). Nothing leaves the machine: events are recorded, ads answer with a set result, purchases are never paid.
+// IAPButton). Nothing leaves the machine: events go nowhere, ads answer with a set result, purchases are never paid.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
 namespace UnityEngine.Analytics
 {
-	public enum AnalyticsResult { Ok }
-
 	public static class Analytics
 	{
-		// Stand-in only: every custom event sent, in order, with its data.
-		public static readonly List<KeyValuePair<string, IDictionary<string, object>>> events = new List<KeyValuePair<string, IDictionary<string, object>>>();
-
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
+		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData = null)
 		{
-			events.Add(new KeyValuePair<string, IDictionary<string, object>>(customEventName, eventData));
-			return AnalyticsResult.Ok;
 		}
 	}
 }
@@ -36,7 +29,7 @@ namespace UnityEngine.Advertisements
 		public static ShowResult showResult = ShowResult.Finished;
 
 		public static bool isInitialized { get; internal set; }
-		public static void Initialize(string gameId, bool testMode = false) { isInitialized = true; }
+		public static void Initialize(string gameId) { isInitialized = true; }
 		public static bool IsReady(string placementId) { return isInitialized; }
 		public static void Show(string placementId, ShowOptions showOptions)
 		{

@@ -174,11 +174,11 @@ namespace UnityEngine
 
 		// Queries hit triggers too, as with Unity's default Physics.queriesHitTriggers.
 		static bool Hits(Collider c, int mask) { return (mask & (1 << c.gameObject.layer)) != 0; }
-		public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+		public static bool CheckBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion))
 		{
-			return OverlapBox(center, halfExtents, orientation, layerMask, q).Length > 0;
+			return OverlapBox(center, halfExtents, orientation, DefaultRaycastLayers).Length > 0;
 		}
-		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+		public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation = default(Quaternion), int layerMask = AllLayers)
 		{
 			if (orientation == default(Quaternion)) orientation = Quaternion.identity;
 			Bounds box = new Bounds(Vector3.zero, halfExtents * 2).Transformed(Matrix4x4.TRS(center, orientation, Vector3.one));

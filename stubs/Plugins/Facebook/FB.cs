@@ -1,14 +1,11 @@
 // Plain stand-in for the Facebook SDK for Unity (Facebook.Unity): FB, AccessToken and the delegates,
 // answering from the small social graph held in memory by SocialGraph. Every callback runs at once,
 // before the call returns (synchronously).
-using System;
 using System.Collections.Generic;
 
 namespace Facebook.Unity
 {
 	public delegate void FacebookDelegate<T>(T result) where T : IResult;
-	public delegate void InitDelegate();
-	public delegate void HideUnityDelegate(bool isUnityShown);
 
 	public enum HttpMethod { GET, DELETE }
 
@@ -30,9 +27,8 @@ namespace Facebook.Unity
 	{
 		public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
-		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+		public static void Init()
 		{
-			if (onInitComplete != null) onInitComplete();
 		}
 
 		// Logs in at once as SocialGraph.PlayerId, granting what is asked.
@@ -51,7 +47,7 @@ namespace Facebook.Unity
 		// Answers the queries the game makes from the graph (see SocialGraph.Answer); Error is set for anything else.
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
-			string error = IsLoggedIn ? null : "An active access token must be used to query information about the current user.";
+			string error = IsLoggedIn ? null : "Not logged in.";
 			Dictionary<string, object> answer = error == null ? SocialGraph.Answer(query, method, out error) : null;
 			Reply(callback, new Result(answer, error));
 		}
@@ -71,15 +67,15 @@ namespace Facebook.Unity
 			Reply(callback, new Result(new Dictionary<string, object> { { "request", requestId }, { "to", recipients.ConvertAll(id => (object)id) } }));
 		}
 
-		// Records the share in SocialGraph.Shares (title, description and link, one line each).
-		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+		// Records the share's title in SocialGraph.Shares.
+		public static void ShareLink(string contentTitle = "", FacebookDelegate<IShareResult> callback = null)
 		{
 			if (!IsLoggedIn)
 			{
 				Reply(callback, new Result(null, "Not logged in."));
 				return;
 			}
-			SocialGraph.Shares.Add(contentTitle + "\n" + contentDescription + "\n" + contentURL);
+			SocialGraph.Shares.Add(contentTitle);
 			Reply(callback, new Result(new Dictionary<string, object> { { "postId", AccessToken.CurrentAccessToken.UserId + "_" + SocialGraph.Shares.Count } }));
 		}
 
@@ -94,7 +90,7 @@ namespace Facebook.Unity
 			public static void Pay(string product, string action = "purchaseitem", int quantity = 1, int? quantityMin = null, int? quantityMax = null,
 				string requestId = null, string pricepointId = null, string testCurrency = null, FacebookDelegate<IPayResult> callback = null)
 			{
-				Reply(callback, new Result(new Dictionary<string, object> { { "error_code", Result.PayCancelled }, { "error_message", "User canceled the order." } }, null, true));
+				Reply(callback, new Result(null, null, true));
 			}
 		}
 	}

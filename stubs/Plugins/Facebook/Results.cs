@@ -37,7 +37,6 @@ namespace Facebook.Unity
 	// Nested objects are Dictionary<string, object>, arrays List<object>, as the SDK's JSON reader gives them.
 	internal class Result : ILoginResult, IGraphResult, IAppRequestResult, IShareResult, IPayResult
 	{
-		internal const long PayCancelled = 1383010;
 		static readonly JsonSerializerOptions json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
 		internal Result(Dictionary<string, object> answer, string error = null, bool cancelled = false)

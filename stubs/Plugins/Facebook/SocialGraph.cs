@@ -31,7 +31,7 @@ namespace Facebook.Unity
 		// The user FB.LogInWithReadPermissions logs in as; created as "Player" on first use if not added.
 		public const string PlayerId = "1000";
 
-		// What the player shared, one entry per FB.ShareLink (title, description and link, one line each).
+		// What the player shared, one title per FB.ShareLink.
 		public static readonly List<string> Shares = new List<string>();
 
 		// Every user's picture: one blank image shipped beside the stand-in.
@@ -127,7 +127,7 @@ namespace Facebook.Unity
 			{
 				return Data(requests.FindAll(r => r.to == user.id).ConvertAll(r => (object)RequestEntry(r)));
 			}
-			error = "Unsupported " + method.ToString().ToLowerInvariant() + " request. Object with ID '" + path + "' does not exist, or does not support this operation";
+			error = "No such " + method + " query: " + path;
 			return null;
 		}
 
