@@ -223,12 +223,24 @@ public class GolfTests : Game
 		Run("wait 1");
 		Assert.True(Ball.gameObject.activeSelf && Ball.position.x > 2.9f && Ball.velocity.z > 0);
 		Assert.True(Get<ParticleSystem>("Level2/Portal/Exit/Flash").isPlaying);
+		// Back into the exit, the ball comes out of the entry.
+		Run("wait 1");
+		Place(3, 5.5f, 0, 2);
+		Run("wait 1.3");
+		Assert.True(Ball.position.x < -2.9f && Ball.velocity.z > 0);
 
 		Transform block = Find("Level2/MovingBlock").transform, blade = Find("Level2/Paddle/Blade").transform;
 		float x = block.position.x, angle = blade.localEulerAngles.y;
 		Run("wait 0.5");
 		Assert.True(Mathf.Abs(block.position.x - x) > 0.5f && Mathf.Abs(block.position.x) <= 2.5f);
 		Assert.Equal(30, Mathf.DeltaAngle(angle, blade.localEulerAngles.y), 0);
+		// The block and the paddle's blade stop a ball that runs into them.
+		Place(block.position.x, 6.2f, 0, 6);
+		Run("wait 0.2");
+		Assert.True(Ball.position.z < 6.5f && Ball.velocity.z == 0);
+		Place(3, 2, 0, 4);
+		Run("wait 0.3");
+		Assert.True(Ball.position.z < 2.7f);
 	}
 
 	// Between the camera and the ball a see-through object turns transparent, a level wall fades.
@@ -266,7 +278,6 @@ public class GolfTests : Game
 		Mesh leaves = Get<MeshFilter>("Level2/Leaves").sharedMesh;
 		Assert.True(leaves.vertexCount == 40 && Get<Renderer>("Level2/Leaves").sharedMaterial.name == "leaf");
 		Assert.All(Get<MeshFilter>("Level2/Palette").sharedMesh.uv, uv => Assert.Equal(new Vector2(0.25f, 0.5f), uv));
-		Find("Level2/Cube").transform.position = new Vector3(4.5f, -0.5f, 5);
 		Run("frames 2");
 		Assert.All(Get<MeshFilter>("Level2/Plane").sharedMesh.vertices, v => Assert.Equal(v.x == -0.5f && v.y == -0.5f, v.z < 0));
 		Run("send Level2/Fountain StartParticles");

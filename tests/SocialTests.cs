@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using Facebook.Unity;
-using Facebook.Unity.Example;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -169,22 +168,26 @@ public class SocialTests : Game
 		Assert.Equal(new[] { "Bob", "Alice", "Player" }, Names(allTime));
 		Assert.Contains("score \"5\"", allTime);
 		Assert.Equal(3, allTime.Split('\n').Count(l => l.EndsWith("Image (picture)")));
-		Assert.Equal(new[] { "Bob", "Player" }, Names(Show(Board + "Scroll_View")));
 		Assert.DoesNotContain("btn_facebook", Show(Board.TrimEnd('/')));
+		Assert.DoesNotContain("Scroll View/", Show(Board.TrimEnd('/')));
 
+		Run("click " + Board + "tabs/tab_right");
+		Assert.Empty(Names(Show(Board + "Scroll_View_all_time")));
+		Assert.Contains("tab_left [ ]", Show(Board + "tabs"));
+		Assert.Equal(new[] { "Bob", "Player" }, Names(Show(Board + "Scroll_View")));
 		Run("click " + Board + "friends_only_panel/Toggle");
-		Assert.Equal(new[] { "Alice", "Player" }, Names(Show(Board + "Scroll_View_all_time")));
 		Assert.Equal(new[] { "Player" }, Names(Show(Board + "Scroll_View")));
+		Run("click " + Board + "tabs/tab_left");
+		Assert.Equal(new[] { "Alice", "Player" }, Names(Show(Board + "Scroll_View_all_time")));
 	}
 
 	[Fact]
 	public void PayAnswersUnpaid()
 	{
 		Start();
-		Run("gui Product: com.x", "gui Call_Pay");
-		string response = Find("PayExample").GetComponent<MenuBase>().LastResponse;
-		Assert.StartsWith("Cancelled Response:", response);
+		Run("gui Product: com.x", "gui Call_Pay", "frames 1");
 		Assert.Contains("gui {com.x}", Show());
+		Assert.Contains("gui Cancelled Response:\\n", Show());
 	}
 
 	static Request Ask(string id, string user, bool isAsk, int hour)

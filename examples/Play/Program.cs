@@ -140,7 +140,7 @@ public static class Play
 		StringBuilder sb = new StringBuilder();
 		IEnumerable<GameObject> roots = path == null ? Host.Roots() : new[] { Find(path) };
 		foreach (GameObject root in roots) Show(root, path == null ? root.name : path, sb);
-		if (path == null) foreach (string gui in Host.GuiDrawn) sb.Append("gui " + gui + "\n");
+		if (path == null) foreach (string gui in Host.GuiDrawn) sb.Append("gui " + gui.Replace("\n", "\\n") + "\n");
 		return sb.ToString();
 	}
 

@@ -252,7 +252,6 @@ public static class Scenes
 			iap.onPurchaseFailed.persistentCalls.Add((UnityAction<Product, PurchaseFailureReason>)gm.PurchaseFailed);
 			b.onClick.persistentCalls.Add((UnityAction)iap.PurchaseProduct);
 		}
-		Btn(flow.shopMenu.transform, "btn_ad", gm.WatchAd, 0, -100);
 		Btn(flow.shopMenu.transform, "btn_back", gm._menuManager.GoBack, 0, -800);
 
 		// Playing: pause menu and the in-game HUD.
@@ -329,13 +328,17 @@ public static class Scenes
 		flow.leaderBoardPopup = MenuOf(f, "LeaderBoardPopup", true);
 		LeaderboardController board = flow.leaderBoardPopup.gameObject.AddComponent<LeaderboardController>();
 		Transform baseT = Path(flow.leaderBoardPopup.transform, "pop_up/pop_up/base_3").transform;
-		Tgl(Path(baseT, "tabs").transform, "tab_left", true, -100);
-		Tgl(baseT.Find("tabs"), "tab_right", false, 100);
+		Toggle left = Tgl(Path(baseT, "tabs").transform, "tab_left", true, -100), right = Tgl(baseT.Find("tabs"), "tab_right", false, 100);
 		Toggle friendsOnly = Tgl(Path(baseT, "friends_only_panel").transform, "Toggle", false);
 		friendsOnly.onValueChanged.persistentCalls.Add((UnityAction<bool>)board.OnFriendsValueChanged);
 		Btn(baseT, "btn_facebook", gm.facebookClient.Login, 0, -600);
-		Path(baseT, "Scroll View_all_time/Viewport/Content");
-		Path(baseT, "Scroll View/Viewport/Content");
+		GameObject allTime = Path(baseT, "Scroll View_all_time"), daily = Path(baseT, "Scroll View");
+		Path(allTime.transform, "Viewport/Content");
+		Path(daily.transform, "Viewport/Content");
+		daily.SetActive(false);
+		// Each tab shows its board and unticks the other.
+		left.onValueChanged.persistentCalls.Add((UnityAction<bool>)(on => { allTime.SetActive(on); right.isOn = !on; }));
+		right.onValueChanged.persistentCalls.Add((UnityAction<bool>)(on => { daily.SetActive(on); left.isOn = !on; }));
 		board.scoreElementPrefab = Host.Prefab("ScoreRow", p =>
 		{
 			Label(p.transform, "name", "", -200);
@@ -561,6 +564,7 @@ public static class Scenes
 		moving.transform.localPosition = new Vector3(0, 0.1f, 7);
 		MovingBlock block = moving.AddComponent<MovingBlock>();
 		block.block = Shape("Block", moving.transform, Mesh.CreateCube(), Vector3.zero, Vector3.one).transform;
+		block.block.gameObject.AddComponent<BoxCollider>();
 		block.wheels = Obj("Wheels", moving.transform).transform;
 
 		GameObject paddle = Obj("Paddle", level);
@@ -570,16 +574,18 @@ public static class Scenes
 		pd.paddleObject = blade.AddComponent<Rigidbody>();
 		pd.paddleObject.useGravity = false;
 		blade.AddComponent<HingeJoint>().axis = Vector3.up;
+		blade.AddComponent<BoxCollider>();
 
 		GameObject portal = Obj("Portal", level);
 		portal.transform.localPosition = new Vector3(-3, 0.1f, 6);
-		// The gateways saved in the scene, unscaled doors with a quad collider; Portal.OnValidate finds
-		// them by name and joins them once the scene is built.
+		// The gateways saved in the scene, unscaled, each a trigger with a door of a quad collider on a child;
+		// Portal.OnValidate finds them by name and joins them once the scene is built.
 		foreach (string side in new[] { "Entry", "Exit" })
 		{
 			GameObject gate = Obj(side, portal.transform);
 			gate.transform.localPosition = side == "Exit" ? new Vector3(6, 0, 0) : Vector3.zero;
-			MeshCollider door = gate.AddComponent<MeshCollider>();
+			gate.AddComponent<BoxCollider>().isTrigger = true;
+			MeshCollider door = Obj("Door", gate.transform).AddComponent<MeshCollider>();
 			door.sharedMesh = Mesh.CreateQuad();
 			door.isTrigger = true;
 			gate.AddComponent<PortalGateway>().exitParticles = new List<ParticleSystem> { Particles("Flash", gate.transform) };
@@ -633,7 +639,7 @@ public static class Scenes
 		leafGenerator.leafMaterial = Mat("leaf");
 		GameObject palette = Shape("Palette", level, Mesh.CreateCube(), new Vector3(-4, 0, 8), Vector3.one);
 		palette.AddComponent<PaletteChooser>().samples = new List<Vector2> { new Vector2(0.25f, 0.5f) };
-		Shape("Cube", level, Mesh.CreateCube(), new Vector3(5, 0, 5), Vector3.one);
+		Shape("Cube", level, Mesh.CreateCube(), new Vector3(4.5f, -0.5f, 5), Vector3.one);
 		Shape("Plane", level, Mesh.CreateQuad(), new Vector3(5, 0, 5), Vector3.one).AddComponent<PlaneAffector>();
 		Particles("Fountain", level).gameObject.AddComponent<ParticleFixer>();
 		GameObject canvas = UI("LevelCanvas", level, 0, 0, 200, 200);

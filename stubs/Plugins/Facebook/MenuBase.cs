@@ -11,9 +11,11 @@ namespace Facebook.Unity.Example
 
 		protected abstract void GetGui();
 
+		// The menu, then the last response as its status.
 		protected void OnGUI()
 		{
 			GetGui();
+			if (LastResponse != null) GUILayout.Label(LastResponse);
 		}
 
 		protected void LabelAndTextField(string label, ref string text)
