@@ -29,10 +29,6 @@ public class Regeneration : MonoBehaviour
 
 	void Awake()
 	{
-		// A new player starts with full lives.
-		data.lifeAmount = maxLifeAmount;
-		data.regenerationStart = DateTime.UtcNow.Ticks;
-
 		string jsonData = PlayerPrefs.GetString("LifeData");
 		if (jsonData != string.Empty)
 		{
