@@ -21,6 +21,14 @@ public class BackgroundFader : MonoBehaviour {
         cb.Blit(finalBuffer, BuiltinRenderTextureType.CameraTarget);
     }
 
+    void OnDestroy(){
+        Destroy(screenBuffer);
+        Destroy(tempBuffer);
+        Destroy(finalBuffer);
+        Destroy(blurMat);
+        if (cb != null) cb.Release();
+    }
+
     void RenderBlur(){
         Camera c = GetComponent<Camera>();
         c.targetTexture = screenBuffer;

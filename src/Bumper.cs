@@ -29,6 +29,7 @@ public class Bumper : MonoBehaviour {
 		{
 			contact.otherCollider.attachedRigidbody.AddForce(-1 * contact.normal * bumperForce, ForceMode.Impulse);
 			TriggerEffects();
+			break;
 		}
 	}
 

@@ -6,7 +6,9 @@ public class CustomToggleController : MonoBehaviour {
     public Image icon;                                                                                                 
     public Color disabledColor;                                                                                     
 
+    [SerializeField]
     Color defaultColor;                                                                                                      
+    [SerializeField]
     Material defaultMaterial;                                                                                          
     [HideInInspector]
     public bool isEnabled = true;                                                                                      

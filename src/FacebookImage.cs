@@ -24,7 +24,6 @@ public class FacebookImage : MonoBehaviour
 
 	private void Start ()
 	{
-		startC = false;
 	}
 
 	public void LoginSuccesfull(string token, string id)
@@ -39,13 +38,14 @@ public class FacebookImage : MonoBehaviour
 	{
 		if(startC)
 		{
-			FB.API ( userId + "?fields=picture", HttpMethod.GET, delegate (IGraphResult resultCallback)
+			string id = userId;
+			FB.API ( id + "?fields=picture", HttpMethod.GET, delegate (IGraphResult resultCallback)
 				{
 					if(resultCallback.Error == null)
 					{
 						pictureLink = ((((resultCallback.ResultDictionary["picture"]) as Dictionary<string, object>)["data"]) as Dictionary<string, object>)["url"] as string;
 
-						StartCoroutine(GetPictureAsync());
+						StartCoroutine(GetPictureAsync(id));
 					}
 				});
 
@@ -53,10 +53,10 @@ public class FacebookImage : MonoBehaviour
 		}
 
 		if (isDownloading.ContainsKey (userId) && !isDownloading [userId]) {
-			if (image.sprite == null) {
+			if (image.sprite == null || image.sprite.texture != textureCache [userId]) {
 				tex = textureCache [userId];
 
-				image.sprite = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (tex.width / 2, tex.height / 2));
+				image.sprite = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (0.5f, 0.5f));
 			}
 		}
 	}
@@ -75,6 +75,11 @@ public class FacebookImage : MonoBehaviour
 			GetPicture ();
 	}
 
+	void OnDisable()
+	{
+		fbClient.LoginHandler -= LoginSuccesfull;
+	}
+
 	public void GetPicture()
 	{
 		if (textureCache.ContainsKey (userId)) {
@@ -85,19 +90,19 @@ public class FacebookImage : MonoBehaviour
 			}
 
 		} else {
-			textureCache [userId] = null;
-
-			isDownloading [userId] = true;
-
 			if (userId == null || !FB.IsLoggedIn) {
 				return;
 			}
+
+			textureCache [userId] = null;
+
+			isDownloading [userId] = true;
 
 			startC = true;
 		}
 	}
 
-	IEnumerator GetPictureAsync()
+	IEnumerator GetPictureAsync(string id)
 	{
 		WWW www = new WWW(pictureLink);
 		yield return www;
@@ -105,7 +110,7 @@ public class FacebookImage : MonoBehaviour
 		tex = new Texture2D(50, 50);
 		www.LoadImageIntoTexture(tex);
 
-		textureCache[userId] = tex;
-		isDownloading[userId] = false;
+		textureCache[id] = tex;
+		isDownloading[id] = false;
 	}
 }

@@ -95,9 +95,9 @@ public class FriendSelectorController : MonoBehaviour {
             {
                 if (!friendsList[i].isAsk)
                     continue;
+                elements[y].GetComponentInChildren<FacebookImage>(true).userId = friendsList[i].userId;
                 elements[y].SetActive(true);
                 elements[y].transform.Find("name").GetComponent<Text>().text = friendsList[i].userName;
-                elements[y].GetComponentInChildren<FacebookImage>().userId = friendsList[i].userId;
                 ++y;
             }
             content.GetComponent<RectTransform>().sizeDelta = new Vector3(content.GetComponent<RectTransform>().sizeDelta.x, (y) * elements[0].GetComponent<RectTransform>().rect.height * elements[0].transform.localScale.y);

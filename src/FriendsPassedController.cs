@@ -24,14 +24,14 @@ public class FriendsPassedController : MonoBehaviour {
 	}
 
 	public void FriendUpdate(string id) {
-		if(id == friendIds[0]) {
+		if(friendIds.Count > 0 && id == friendIds[0]) {
 			if(!string.IsNullOrEmpty(friendStore.GetFriend(id).username)) {
 				text.text = "You have passed " + friendStore.GetFriend(id).username + "!";
 			}
 		}
 	}
 	public void ImagesUpdated(string id) {
-		if(id == Facebook.Unity.AccessToken.CurrentAccessToken.UserId) {
+		if(Facebook.Unity.AccessToken.CurrentAccessToken != null && id == Facebook.Unity.AccessToken.CurrentAccessToken.UserId) {
 			yourImage.sprite = imageStore.GetImage(id);
 		}
 		for (int i = 0; i < friendIds.Count; i++) {

@@ -98,8 +98,8 @@ public class GameManager : MonoBehaviour
         {
             scoreText = glmg.gameFlow.ingameHUD.transform.Find("ScoreText").GetComponent<Text>();
             timerText = glmg.gameFlow.ingameHUD.transform.Find("TimerText").GetComponent<Text>();
+            hud = GlobalManager.Instance.gameFlow.ingameHUD.GetComponent<InGameHUD>();
         }
-        hud = GlobalManager.Instance.gameFlow.ingameHUD.GetComponent<InGameHUD>();
 	}
     private void OnEnable()
     {
@@ -123,12 +123,12 @@ public class GameManager : MonoBehaviour
         sessionData.score = 0;
 
         sequenceCounter = Random.Range(3,6);
-        timer = 0;
         timerLast = 0;
 
         UseBoosters();
         ResetMultiplier();
         ResetScore();
+        timer = 0;
 		currentDifficulty = 0;
         ComputeDifficulty();
         platformManager.Restart();

@@ -318,7 +318,7 @@ public class GlobalManager : MonoBehaviour
 		AsyncOperation async1 = SceneManager.UnloadSceneAsync("GameScene");
 		AsyncOperation async2 = SceneManager.UnloadSceneAsync(levelName);
 
-		if (!async1.isDone && !async2.isDone)
+		while (!async1.isDone || !async2.isDone)
 		{
 			yield return null;
 		}
@@ -556,10 +556,11 @@ public class GlobalManager : MonoBehaviour
 			if (www.error == null)
 			{
 				//Internet present
-				Advertisement.Initialize(androidGameID);
+				Advertisement.Initialize(Application.platform == RuntimePlatform.IPhonePlayer ? iosGameID : androidGameID);
 				unityAdsInitialized = true;
 				break;
 			}
+			www.Dispose();
 
 			float t2 = Time.fixedTime - t1;
 

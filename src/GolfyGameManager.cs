@@ -85,7 +85,6 @@ public class GolfyGameManager : MonoBehaviour, IGameManager {
 
 	public void StartGame(int levelNum = -1){
 		sessionData = new GolfySessionData();	
-		sessionData.startMoves = GlobalManager.Instance.dataStore.Moves;
 		sessionData.levelNum = levelNum;
 		sessionData.gemsPickedUp = 0;
 		sessionData.totalGems = 0;
@@ -103,6 +102,7 @@ public class GolfyGameManager : MonoBehaviour, IGameManager {
 		if(level != null){
 			GlobalManager.Instance.dataStore.Moves = level.numMoves;
 		}
+		sessionData.startMoves = GlobalManager.Instance.dataStore.Moves;
 		GlobalManager.Instance.profileManager.GetComponent<Regeneration>().UseLife();
 		currentStatus = Status.PLAYING;
 		UpdateHud();
@@ -199,7 +199,7 @@ public class GolfyGameManager : MonoBehaviour, IGameManager {
 			GolfyLevelData lvl = new GolfyLevelData();
 			lvl.levelName = names[i];
 			lvl.friendsOnLevel = new List<FriendData>();
-			lvl.locked = i <= PlayerProfile.CurrentLevel;
+			lvl.locked = i > PlayerProfile.CurrentLevel;
 			lvl.levelNum = i;
 			levels.Add(lvl);
 		}

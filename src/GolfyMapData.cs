@@ -33,11 +33,11 @@ public class GolfyMapData {
 	}
 
 	/// <summary>
-	/// Levels up to and including the given one become playable (locked == true, as BuildMapLevel sets it).
+	/// Levels up to and including the given one become playable; the levels past it stay locked.
 	/// </summary>
 	public void UnlockUpTo(int level) {
 		for(int i = 0; i < levelList.Count; i++) {
-			levelList[i].locked = levelList[i].levelNum <= level;
+			levelList[i].locked = levelList[i].levelNum > level;
 		}
 	}
 

@@ -132,7 +132,7 @@ public class LeaderboardController : MonoBehaviour
             {
                 if (allTimePlayers[i].isPicAvailable)
                 {
-                    allTimePlayers[i].element.transform.Find("Image").GetComponent<Image>().sprite = Sprite.Create(allTimePlayers[i].tex, new Rect(0, 0, allTimePlayers[i].tex.height, allTimePlayers[i].tex.width), Vector2.zero);
+                    allTimePlayers[i].element.transform.Find("Image").GetComponent<Image>().sprite = Sprite.Create(allTimePlayers[i].tex, new Rect(0, 0, allTimePlayers[i].tex.width, allTimePlayers[i].tex.height), Vector2.zero);
                     allTimePlayers[i].element.transform.Find("name").GetComponent<Text>().text = allTimePlayers[i].username;
 
                 }
@@ -149,7 +149,7 @@ public class LeaderboardController : MonoBehaviour
             {
                 if (dailyPlayers[i].isPicAvailable)
                 {
-                    dailyPlayers[i].element.transform.Find("Image").GetComponent<Image>().sprite = Sprite.Create(dailyPlayers[i].tex, new Rect(0, 0, dailyPlayers[i].tex.height, dailyPlayers[i].tex.width), Vector2.zero);
+                    dailyPlayers[i].element.transform.Find("Image").GetComponent<Image>().sprite = Sprite.Create(dailyPlayers[i].tex, new Rect(0, 0, dailyPlayers[i].tex.width, dailyPlayers[i].tex.height), Vector2.zero);
                     dailyPlayers[i].element.transform.Find("name").GetComponent<Text>().text = dailyPlayers[i].username;
 
                 }

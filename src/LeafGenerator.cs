@@ -52,7 +52,7 @@ public class LeafGenerator : MonoBehaviour
 
         for (int i = 0; i < numberOfLeaves; i++)
         {
-            int randomTriangle = (int)(Random.value * tris.Length) / 3;
+            int randomTriangle = Random.Range(0, tris.Length / 3);
 
             Vector3 a = verts[tris[randomTriangle * 3]];
             Vector3 b = verts[tris[randomTriangle * 3 + 1]];

@@ -92,6 +92,12 @@ public class LevelPin : MonoBehaviour {
         }
     }
 
+    void OnDestroy()
+    {
+        if (imageStore != null)
+            imageStore.UpdateHandler -= ImagesUpdated;
+    }
+
     public void ShowLocked(bool val)
     {
         if (friendIds == null)

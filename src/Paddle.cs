@@ -16,7 +16,7 @@ public class Paddle : MonoBehaviour
 			paddleObject.isKinematic = false;
 		}
 		else {
-			paddleObject.isKinematic = false;
+			paddleObject.isKinematic = true;
 		}
 
 		if(collidesWithWalls) {

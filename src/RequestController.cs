@@ -54,7 +54,7 @@ public class RequestController : MonoBehaviour
             );
             gameObject.SetActive(false);
             transform.parent = null;
-            Destroy(this);
+            Destroy(gameObject);
 
             FB.API(requestData.id, HttpMethod.DELETE, null);
         }
@@ -67,7 +67,7 @@ public class RequestController : MonoBehaviour
                 fbClient.lifeGifts.Remove(requestData);
                 gameObject.SetActive(false);
                 transform.parent = null;
-                Destroy(this);
+                Destroy(gameObject);
 
                 FB.API(requestData.id, HttpMethod.DELETE, null);
             }

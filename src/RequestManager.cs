@@ -81,9 +81,10 @@ public class RequestManager : MonoBehaviour
 
 		if (File.Exists(path))
 		{
-			FileStream fileStream = File.Open (path, FileMode.Open);
-			requests = (List<Request>)binaryFormatter.Deserialize(fileStream);               
-			fileStream.Close();
+			using (FileStream fileStream = File.Open (path, FileMode.Open))
+			{
+				requests = (List<Request>)binaryFormatter.Deserialize(fileStream);               
+			}
         } else {
          // Writes an empty list so the next load finds a file.
          SaveToDisk();

@@ -23,7 +23,7 @@ public class ScoreText : MonoBehaviour {
 
 	void Update () 
     {
-        bool inAnimation = (animator.GetCurrentAnimatorStateInfo(0).length > animator.GetCurrentAnimatorStateInfo(0).normalizedTime);
+        bool inAnimation = (1 > animator.GetCurrentAnimatorStateInfo(0).normalizedTime);
 
         if (!inAnimation)
         {

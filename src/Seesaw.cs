@@ -23,6 +23,10 @@ public class Seesaw: MonoBehaviour
 
     void OnDestroy()
     {
+        if (ggm == null)
+        {
+            return;
+        }
         ggm.onSaveState -= Save;
         ggm.onUndoState -= Restore;
         ggm.onReset -= Reset;

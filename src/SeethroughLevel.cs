@@ -40,6 +40,10 @@ public class SeethroughLevel: MonoBehaviour
         if (p == null)
         {
             p = FindObjectOfType<Player>();
+            if (p == null)
+            {
+                return;
+            }
         }
 
         if (cam == null)
@@ -122,6 +126,7 @@ public class SeethroughLevel: MonoBehaviour
         for (int i = 0; i < seethroughList.Count; i++)
         {
             Renderer rnd = seethroughList[i].rnd;
+            Destroy(rnd.material);
             rnd.material = null;
             rnd.sharedMaterial = seethroughList[i].oldMaterial;
         }

@@ -108,6 +108,14 @@ public class Spinner : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        foreach (RenderTexture rt in new RenderTexture[] { sharp, blurMax, blurMid, blurMin, blurTemp1, blurTemp2, blurTemp3 })
+        {
+            Destroy(rt);
+        }
+    }
+
     private bool PlayerHasAllSkins()
     {
        return false;

@@ -136,6 +136,7 @@ public class Spline : MonoBehaviour
         for (int i = 0; i < path.Count - 1; i++)
         {
             normals[i] += (path[i + 1].position - path[i].position).normalized;
+            normals[i + 1] += (path[i + 1].position - path[i].position).normalized;
         }
         normals[path.Count - 1] = (path[path.Count - 1].position - path[path.Count - 2].position).normalized;
 

@@ -32,7 +32,7 @@ public class WeightedRandom {
         newPair.value = value;
         newPair.weight = Mathf.Max(0f, weight);
         values.Add(newPair);
-        totalWeight += weight;
+        totalWeight += newPair.weight;
     }
 
     /// <summary>
@@ -43,6 +43,7 @@ public class WeightedRandom {
     public void RemoveValue(int val) {
         for (int i = 0; i < values.Count; i++) {
             if (values[i].value == val) {
+                totalWeight -= values[i].weight;
                 values.RemoveAt(i);
                 return;
             }

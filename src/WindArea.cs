@@ -72,7 +72,10 @@ public class WindArea : MonoBehaviour
 				}
 			}
 		}
+	}
 
+	void FixedUpdate() {
+		affectedObjects.RemoveAll(c => c == null || !c.gameObject.activeInHierarchy);
 		for (int i = 0; i < affectedObjects.Count; i++)
 		{
 			float force = sequence[currentSequenceItem].force;

@@ -163,10 +163,13 @@ public class FlowTests : Game
 	[Fact]
 	public void RewardedAdGivesMovesOrReturnsToTheEgpPopup()
 	{
-		// The internet check is answered by the example's server on this machine.
+		// The internet check is answered by the example's server on this machine; on an iPhone the ads
+		// start with the iOS game id.
+		Application.platform = RuntimePlatform.IPhonePlayer;
 		Start();
 		Until(() => Advertisement.isInitialized);
 		Assert.True(Advertisement.isInitialized);
+		Assert.Equal("1309222", Advertisement.gameId);
 
 		PlayLevel();
 		foreach (int x in new[] { 840, 240, 840 }) Run("down 540 900", "move " + x + " 900", "up " + x + " 900", "wait 4");
@@ -371,6 +374,9 @@ public class FlowTests : Game
 		for (int i = 0; i < 4000; i++) counts[w.GetValue()]++;
 		Assert.InRange(counts[1], 900, 1100);
 		Assert.Equal(0, counts[3]);
+		// A removed value's weight leaves the total.
+		w.RemoveValue(1);
+		Assert.All(Enumerable.Range(0, 400).Select(i => w.GetValue()), v => Assert.Equal(2, v));
 	}
 
 	[Fact]

@@ -26,6 +26,8 @@ public abstract class Game : IDisposable
 		Assets.SimpleAndroidNotifications.NotificationManager.Scheduled.Clear();
 		UnityEngine.Advertisements.Advertisement.showResult = UnityEngine.Advertisements.ShowResult.Finished;
 		UnityEngine.Advertisements.Advertisement.isInitialized = false;
+		Application.platform = RuntimePlatform.Android;
+		Host.deltaTime = 1f / 60f;
 		Scenes.Register();
 		Play.LocalInternet();
 	}

@@ -190,10 +190,13 @@ public class GolfTests : Game
 	public void Level2ComponentsMoveTheBall()
 	{
 		Play(1);
-		// The wind blows along +x for its first two seconds.
+		// The wind blows along +x for its first two seconds, each physics step: at 30 frames a second as
+		// at 60, in 0.3 s it takes the ball (drag 2) to about 0.21 m/s.
+		Host.deltaTime = 1f / 30f;
 		Place(-1.5f, 2);
 		Run("wait 0.3");
-		Assert.True(Ball.velocity.x > 0.1f);
+		Host.deltaTime = 1f / 60f;
+		Assert.InRange(Ball.velocity.x, 0.19f, 0.23f);
 		// The blocker stands for 1.5 s, then sinks for 1.5 s.
 		Transform blocker = Find("Level2/PopupBlocker").transform;
 		Place(0.5f, 5, 6);
@@ -241,6 +244,12 @@ public class GolfTests : Game
 		Place(3, 2, 0, 4);
 		Run("wait 0.3");
 		Assert.True(Ball.position.z < 2.7f);
+		// A paddle set not to turn is held fixed.
+		Paddle still = new GameObject("Still", typeof(Rigidbody), typeof(HingeJoint)).AddComponent<Paddle>();
+		still.rotating = false;
+		still.paddleObject = still.GetComponent<Rigidbody>();
+		Run("frames 1");
+		Assert.True(still.paddleObject.isKinematic);
 	}
 
 	// Between the camera and the ball a see-through object turns transparent, a level wall fades.
@@ -333,6 +342,6 @@ public class GolfTests : Game
 		map.Update(null);
 		Assert.Equal(new[] { 1, 0, 1 }, map.levelList.Select(l => l.friendsOnLevel.Count));
 		map.UnlockUpTo(1);
-		Assert.Equal(new[] { true, true, false }, map.levelList.Select(l => l.locked));
+		Assert.Equal(new[] { false, false, true }, map.levelList.Select(l => l.locked));
 	}
 }

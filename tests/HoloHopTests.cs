@@ -128,6 +128,15 @@ public class HoloHopTests : Game
 		Assert.Equal("Score: " + Manager.Score, Get<Text>("Canvas/Flow/EndMenu/ScoreText").text);
 		int time = (int)Manager.timer;
 		Assert.Equal(time / 60 + ":" + time % 60, Get<Text>("Canvas/Flow/EndMenu/TimerText").text);
+		// With no bounce while paused, a platform score shows for its animation's length (here two seconds).
+		ScoreText shown = Manager.platformScoreText;
+		Assert.False(shown.gameObject.activeSelf);
+		shown.animator.stateLength = 2;
+		shown.SetScore(20);
+		Run("wait 1.5");
+		Assert.True(shown.gameObject.activeSelf);
+		Run("wait 1");
+		Assert.False(shown.gameObject.activeSelf);
 
 		Run("key S", "send GameManager Resume");
 		Assert.Equal(2, Manager.reviveCount);

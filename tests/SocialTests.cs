@@ -121,12 +121,18 @@ public class SocialTests : Game
 
 		// Carol is unticked: only Alice is helped, and her ask leaves the inbox and the graph.
 		string inbox = "Canvas/Flow/InboxMenu/";
+		string rows = inbox + "pop_up/pop_up/base_3/Scroll_View/Viewport/Content/FriendRow(Clone)";
 		Run(Hud + "btn_inbox");
+		Until(() => Pictures(inbox + "pop_up", 2));
 		Assert.Equal(new[] { "Alice", "Carol" }, Names(Show(inbox.TrimEnd('/'))));
-		Run("click " + inbox + "pop_up/pop_up/base_3/Scroll_View/Viewport/Content/FriendRow(Clone)#1/Toggle", "click " + inbox + "btn_send");
+		Texture carol = Get<Image>(rows + "#1/Picture").sprite.texture;
+		Run("click " + rows + "#1/Toggle", "click " + inbox + "btn_send");
 		Assert.Equal(new[] { "1000 life" }, RequestsTo("1001"));
 		Assert.Empty(RequestsTo("1003"));
 		Assert.Equal(new[] { "Carol" }, Names(Show(inbox.TrimEnd('/'))));
+		// Carol's row is the first now, with her picture.
+		Run("frames 1");
+		Assert.Same(carol, Get<Image>(rows + "/Picture").sprite.texture);
 
 		// A level played (a life used), back on the main menu the requests are read again.
 		Run("click " + inbox + "btn_back", "click " + Pins + "0", "frames 5", "click Canvas/Flow/IngameHUD/TopPart/btn_pause",
@@ -136,6 +142,14 @@ public class SocialTests : Game
 		Run(Hud + "btn_lives", "click Canvas/Flow/LivesMenu/Content/GiftRow(Clone)/btn_accept");
 		Assert.Equal(5, Lives.LifeAmount);
 		Assert.Equal(new[] { "1003 ask" }, RequestsTo("1000"));
+
+		// Four asks: three faces, and the fourth counted.
+		Run("user 1005 Dan", "user 1006 Eve", "request 1001 1000 ask", "request 1005 1000 ask", "request 1006 1000 ask",
+			"click Canvas/Flow/LivesMenu/btn_back", "send GlobalManager ReadRequests");
+		summary = Show("Canvas/Flow/MainMenu/InboxSummary");
+		Assert.Contains("Info \"And 1 others have asked you for lives\"", summary);
+		Assert.Contains("Friend2", summary);
+		Assert.DoesNotContain("Friend3", summary);
 	}
 
 	[Fact]
@@ -214,18 +228,24 @@ public class SocialTests : Game
 	[Fact]
 	public void RequestFileRoundTripsAndRefusesOtherTypes()
 	{
-		Run("user 1001 Alice", "friends 1000 1001", "request 1001 1000 ask");
+		Run("user 1004 Alice", "friends 1000 1004", "request 1004 1000 ask");
 		Start();
 		Run(LogIn);
 		Request saved = Global.requestManager.getRequests().Single();
 
-		// Launched again and not logged in, the inbox shows the ask from the file.
+		// Logged out and launched again, the inbox shows the ask from the file.
+		Run(Hud + "btn_settings", "click Canvas/Flow/SettingsMenu/btn_logout");
 		Relaunch();
 		Request read = Global.requestManager.getRequests().Single();
 		Assert.Equal(saved.id + saved.userId + saved.userName + saved.isAsk + saved.timeCreated.ToString("o"),
 			read.id + read.userId + read.userName + read.isAsk + read.timeCreated.ToString("o"));
 		Run(Hud + "btn_inbox");
 		Assert.Equal(new[] { "Alice" }, Names(Show("Canvas/Flow/InboxMenu")));
+		// Her picture waits for the log-in.
+		Assert.False(FB.IsLoggedIn || Pictures("Canvas/Flow/InboxMenu", 1));
+		Run("click Canvas/Flow/InboxMenu/btn_back", LogIn, Hud + "btn_inbox");
+		Until(() => Pictures("Canvas/Flow/InboxMenu", 1));
+		Assert.True(Pictures("Canvas/Flow/InboxMenu", 1));
 
 		using (FileStream file = File.Create(Application.persistentDataPath + "/requests.dat"))
 			new BinaryFormatter().Serialize(file, new List<Version> { new Version(1, 0) });

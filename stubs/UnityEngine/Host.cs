@@ -364,6 +364,7 @@ namespace UnityEngine
 	}
 
 	public sealed class SleepTimeout { public const int NeverSleep = -1; }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
 	public static class Screen
 	{
 		public static int width = 1080;
@@ -377,6 +378,8 @@ namespace UnityEngine
 	{
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
+		// Stand-in only: the device the player runs on, set by the host or a test.
+		public static RuntimePlatform platform = RuntimePlatform.Android;
 		public static int targetFrameRate = -1;
 		public static string persistentDataPath { get { Directory.CreateDirectory(Host.DataPath); return Host.DataPath; } }
 		public static void Quit() { Host.QuitRequested = true; }

@@ -10,9 +10,8 @@ namespace UnityEngine
 {
 	public struct AnimatorStateInfo
 	{
-		float len, time;
-		internal AnimatorStateInfo(float length, float normalizedTime) { len = length; time = normalizedTime; }
-		public float length { get { return len; } }
+		float time;
+		internal AnimatorStateInfo(float normalizedTime) { time = normalizedTime; }
 		public float normalizedTime { get { return time; } }
 	}
 
@@ -21,15 +20,16 @@ namespace UnityEngine
 		public float speed = 1f;
 		string state = "";
 		float time;
+		// Stand-in only: how long every state lasts, in seconds (a test may set it).
+		internal float stateLength = 1f;
 
 		public void SetTrigger(string name) { }
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
 		{
-			time = float.IsNegativeInfinity(normalizedTime) ? (stateName == state ? time : 0f) : normalizedTime;
+			time = float.IsNegativeInfinity(normalizedTime) ? (stateName == state ? time : 0f) : normalizedTime * stateLength;
 			state = stateName;
 		}
-		// Every state lasts one second.
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(1f, time); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(time / stateLength); }
 
 		// As Unity, an animator starts over in its default state when it is enabled again.
 		void OnEnable() { state = ""; time = 0f; }
@@ -98,7 +98,7 @@ namespace UnityEngine
 		void OnDisable() { playing = false; }
 	}
 
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		// A client per request, made when the WWW is, so that the proxy named by HTTP_PROXY then is used.
 		static HttpClient Client()
@@ -134,5 +134,7 @@ namespace UnityEngine
 		public override bool keepWaiting { get { return !done || Time.frameCount == frame; } }
 		public string error { get { return err; } }
 		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(data); }
+		// Lets go of what the request downloaded.
+		public void Dispose() { data = new byte[0]; }
 	}
 }

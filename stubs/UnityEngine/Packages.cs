@@ -29,7 +29,8 @@ namespace UnityEngine.Advertisements
 		public static ShowResult showResult = ShowResult.Finished;
 
 		public static bool isInitialized { get; internal set; }
-		public static void Initialize(string gameId) { isInitialized = true; }
+		internal static string gameId;
+		public static void Initialize(string gameId) { Advertisement.gameId = gameId; isInitialized = true; }
 		public static bool IsReady(string placementId) { return isInitialized; }
 		public static void Show(string placementId, ShowOptions showOptions)
 		{

@@ -199,5 +199,6 @@ namespace UnityEngine.Rendering
 	public class CommandBuffer
 	{
 		public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) { }
+		public void Release() { }
 	}
 }
