@@ -27,7 +27,6 @@ public abstract class Game : IDisposable
 		UnityEngine.Advertisements.Advertisement.showResult = UnityEngine.Advertisements.ShowResult.Finished;
 		UnityEngine.Advertisements.Advertisement.isInitialized = false;
 		Application.platform = RuntimePlatform.Android;
-		Host.deltaTime = 1f / 60f;
 		Scenes.Register();
 		Play.LocalInternet();
 	}
