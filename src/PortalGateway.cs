@@ -42,14 +42,12 @@ public class PortalGateway : MonoBehaviour
 
         ballObject = other.GetComponent<Rigidbody>();
 
-        Transform HNG = transform;
-        Transform OEG = exit.transform;
-        Vector3 hourLocalVelocity = HNG.InverseTransformVector(ballObject.velocity);
-        Vector3 pozLocalTransform = HNG.InverseTransformPoint(ballObject.position);
-        pozLocalTransform = new Vector3(0, pozLocalTransform.y, 0);
+        Vector3 localVelocity = transform.InverseTransformVector(ballObject.velocity);
+        Vector3 localPosition = transform.InverseTransformPoint(ballObject.position);
+        localPosition = new Vector3(0, localPosition.y, 0);
         
-        newVelocity = OEG.forward * hourLocalVelocity.magnitude;
-        newPosition = OEG.TransformPoint(pozLocalTransform);
+        newVelocity = exit.transform.forward * localVelocity.magnitude;
+        newPosition = exit.transform.TransformPoint(localPosition);
     }
 
     void Update() {
