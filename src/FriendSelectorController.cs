@@ -48,10 +48,10 @@ public class FriendSelectorController : MonoBehaviour {
             elements.Add(element);
             element.SetActive(false);
 
-            if (i < 99)
+            if (i < maxElements - 1)
                 element = Instantiate(friendPrefab, content.transform);
         }
-        content.GetComponent<RectTransform>().sizeDelta = new Vector3(content.GetComponent<RectTransform>().sizeDelta.x, (100) * element.GetComponent<RectTransform>().rect.height * element.transform.localScale.y);
+        content.GetComponent<RectTransform>().sizeDelta = new Vector3(content.GetComponent<RectTransform>().sizeDelta.x, maxElements * element.GetComponent<RectTransform>().rect.height * element.transform.localScale.y);
     }
 
     public void OnVisible()

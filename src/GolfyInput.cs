@@ -167,7 +167,7 @@ public class GolfyInput : MonoBehaviour {
 			float magScale;
 			Vector3 force = ShootForce(Input.mousePosition, out magScale);
 			float angle = Mathf.Atan2(force.x, force.z);
-			Quaternion rot = Quaternion.Euler(0, 270 + (angle * 57.29578f), 0);
+			Quaternion rot = Quaternion.Euler(0, 270 + (angle * Mathf.Rad2Deg), 0);
 			p.arrow.transform.rotation = rot;
 			p.arrowRenderer.material.SetFloat("_Factor",(magScale / (maxForce - minForce)));
 			

@@ -84,10 +84,10 @@ public class LeaderboardController : MonoBehaviour
             allTimeElements.Add(element);
             element.SetActive(false);
 
-            if (i < 99)
+            if (i < maxElements - 1)
                 element = Instantiate(scoreElementPrefab, allTimeContent.transform);
         }
-        allTimeContent.GetComponent<RectTransform>().sizeDelta = new Vector3(allTimeContent.GetComponent<RectTransform>().sizeDelta.x, (100) * element.GetComponent<RectTransform>().rect.height * element.transform.localScale.y);
+        allTimeContent.GetComponent<RectTransform>().sizeDelta = new Vector3(allTimeContent.GetComponent<RectTransform>().sizeDelta.x, maxElements * element.GetComponent<RectTransform>().rect.height * element.transform.localScale.y);
 
 
         //Get the content and setup the elements
@@ -108,10 +108,10 @@ public class LeaderboardController : MonoBehaviour
             dailyElements.Add(element);
             element.SetActive(false);
 
-            if (i < 99)
+            if (i < maxElements - 1)
                 element = Instantiate(scoreElementPrefab, dailyContent.transform);
         }
-        dailyContent.GetComponent<RectTransform>().sizeDelta = new Vector3(dailyContent.GetComponent<RectTransform>().sizeDelta.x, (100) * element.GetComponent<RectTransform>().rect.height * element.transform.localScale.y);
+        dailyContent.GetComponent<RectTransform>().sizeDelta = new Vector3(dailyContent.GetComponent<RectTransform>().sizeDelta.x, maxElements * element.GetComponent<RectTransform>().rect.height * element.transform.localScale.y);
     }
 
     void Awake()

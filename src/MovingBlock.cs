@@ -34,8 +34,7 @@ public class MovingBlock : MonoBehaviour {
 
 		//rotation
 		float dist = distance * percent;
-		float rad2deg = 57.2957795f;
-		float rotation = (dist / wheelRadius) * rad2deg;
+		float rotation = (dist / wheelRadius) * Mathf.Rad2Deg;
 		Quaternion wRot = Quaternion.Euler(rotation, 0, 0);
 		wheels.localRotation = wRot;
 	}
