@@ -35,7 +35,7 @@ public class GemsPanel : MonoBehaviour {
     {
         oldVal = newVal;
         newVal = PlayerProfile.GetGems();
-        float timerLength = (float) Mathf.Abs(newVal - oldVal) / (float) gemsPerSecond;
+        float timerLength = (float) Mathf.Abs(newVal - oldVal) / gemsPerSecond;
         gemsTimer.length = timerLength;
         gemsTimer.Start();
     }

@@ -36,7 +36,7 @@ public class LevelSelectMap : MonoBehaviour {
         if(updatePosition)
         {
             //Calculate the position of the marker
-            GetComponent<ScrollRect>().verticalNormalizedPosition = ((float)Mathf.Max(0, currentMaxLevel-1))/((float)(levelPins.Count - 2));
+            GetComponent<ScrollRect>().verticalNormalizedPosition = ((float)Mathf.Max(0, currentMaxLevel-1))/(levelPins.Count - 2);
 
             updatePosition = false;
         }

@@ -35,8 +35,7 @@ public class MovingBlock : MonoBehaviour {
 		//rotation
 		float dist = distance * percent;
 		float rotation = (dist / wheelRadius) * Mathf.Rad2Deg;
-		Quaternion wRot = Quaternion.Euler(rotation, 0, 0);
-		wheels.localRotation = wRot;
+		wheels.localRotation = Quaternion.Euler(rotation, 0, 0);
 	}
 
 	void OnDrawGizmos() {

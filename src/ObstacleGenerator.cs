@@ -318,8 +318,7 @@ public class ObstacleGenerator : MonoBehaviour {
         Color from = GameManager.Instance.PlatformColors[start];
         Color to = GameManager.Instance.PlatformColors[end];
 
-        Color newCol = AdvancedColor.LerpLab(from, to, Mathf.Repeat(index, 1f));
-        return newCol;
+        return AdvancedColor.LerpLab(from, to, Mathf.Repeat(index, 1f));
     }
 
     private void PositionObstacles() {

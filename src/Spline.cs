@@ -96,8 +96,6 @@ public class Spline : MonoBehaviour
 
     public float GetDistanceAtX(float x)
     {
-        float ret = 0.0f;
-
         for (int i = 1; i < pathCount; i++)
         {
             SplineNode p = path[i];
@@ -107,7 +105,7 @@ public class Spline : MonoBehaviour
             }
         }
 
-        return ret;
+        return 0.0f;
     }
 
     public void Generate()

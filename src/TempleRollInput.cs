@@ -285,8 +285,7 @@ public class TempleRollInput: MonoBehaviour
 
     void UpdateArrow(Vector3 force, float percent)
     {
-        float percent2 = percent;
-        percent2 = (int)(percent2 * arrowCount) / (float)arrowCount;
+        percent = (int)(percent * arrowCount) / (float)arrowCount;
 
         float padding = 0.1f;
         Vector3 forceD = force.normalized;
@@ -295,7 +294,7 @@ public class TempleRollInput: MonoBehaviour
         {
             GameObject arrow = arrows[i].gameObject;
 
-            if (i * step < percent2)
+            if (i * step < percent)
             {
                 arrow.SetActive(true);
             }
@@ -305,8 +304,7 @@ public class TempleRollInput: MonoBehaviour
             }
 
             float angle = Mathf.Atan2(force.x, force.z);
-            Quaternion rot0 = Quaternion.Euler(0, 180 + angle * Mathf.Rad2Deg, 0);
-            arrow.transform.rotation = rot0;
+            arrow.transform.rotation = Quaternion.Euler(0, 180 + angle * Mathf.Rad2Deg, 0);
             arrow.transform.position = p.rb.position + (forceD * (padding + 0.12f * i)); 
 
             const float minScale = 0.125f;
@@ -317,7 +315,7 @@ public class TempleRollInput: MonoBehaviour
             float scale = Mathf.Lerp(minScale, maxScale, t);
             arrow.transform.localScale = new Vector3(scale, scale, scale * 1f);
 
-            Color clr = AdvancedColor.LerpLab(Color.green, Color.red, percent2);
+            Color clr = AdvancedColor.LerpLab(Color.green, Color.red, percent);
 
             if (p.currentState == Player.State.MOVING)
             {
