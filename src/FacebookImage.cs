@@ -20,7 +20,7 @@ public class FacebookImage : MonoBehaviour
 
 	public static FacebookClient fbClient;
 
-	private bool startC;
+	private bool startDownload;
 
 	private void Start ()
 	{
@@ -36,20 +36,20 @@ public class FacebookImage : MonoBehaviour
 
 	private void Update ()
 	{
-		if(startC)
+		if(startDownload)
 		{
 			string id = userId;
-			FB.API ( id + "?fields=picture", HttpMethod.GET, delegate (IGraphResult resultCallback)
+			FB.API ( id + "?fields=picture", HttpMethod.GET, delegate (IGraphResult result)
 				{
-					if(resultCallback.Error == null)
+					if(result.Error == null)
 					{
-						pictureLink = ((((resultCallback.ResultDictionary["picture"]) as Dictionary<string, object>)["data"]) as Dictionary<string, object>)["url"] as string;
+						pictureLink = ((((result.ResultDictionary["picture"]) as Dictionary<string, object>)["data"]) as Dictionary<string, object>)["url"] as string;
 
 						StartCoroutine(GetPictureAsync(id));
 					}
 				});
 
-			startC = false;
+			startDownload = false;
 		}
 
 		if (isDownloading.ContainsKey (userId) && !isDownloading [userId]) {
@@ -98,7 +98,7 @@ public class FacebookImage : MonoBehaviour
 
 			isDownloading [userId] = true;
 
-			startC = true;
+			startDownload = true;
 		}
 	}
 

@@ -233,7 +233,7 @@ public class LeaderboardController : MonoBehaviour
 
     // Shows the players on the rows (only friends when the toggle is on); the pictures are set by Update.
     // fetchData asks the image store for the pictures not loaded yet.
-    public void PopualateLeaderboard(List<PlayerData> players, ref List<PlayerData> dataContainer, List<GameObject> elements, GameObject content, ref bool indexBool, ref List<int> indexList, bool fetchData = true)
+    public void PopualateLeaderboard(List<PlayerData> players, ref List<PlayerData> dataContainer, List<GameObject> elements, GameObject content, ref bool loadingImages, ref List<int> loadingIndexes, bool fetchData = true)
     {
         if (players == null)
             return;
@@ -245,7 +245,7 @@ public class LeaderboardController : MonoBehaviour
         }
 
         dataContainer = players;
-        indexList = new List<int>();
+        loadingIndexes = new List<int>();
         elements.ForEach(e => e.SetActive(false));
 
         int row = 0;
@@ -264,9 +264,9 @@ public class LeaderboardController : MonoBehaviour
 
             if (fetchData && !p.isPicAvailable)
                 SetImage(p.id);
-            indexList.Add(i);
+            loadingIndexes.Add(i);
         }
-        indexBool = indexList.Count > 0;
+        loadingImages = loadingIndexes.Count > 0;
 
         content.GetComponent<RectTransform>().sizeDelta = new Vector2(content.GetComponent<RectTransform>().sizeDelta.x, row * elements[0].GetComponent<RectTransform>().rect.height * elements[0].transform.localScale.y);
     }

@@ -135,10 +135,10 @@ public class LevelSelectMap : MonoBehaviour {
             newObject.transform.SetParent(GetComponent<ScrollRect>().content.gameObject.transform, false);
             
             //Set the text object
-            var tempTextA = newObject.GetComponentsInChildren<TextMeshProUGUI>();
+            var texts = newObject.GetComponentsInChildren<TextMeshProUGUI>();
 
-            if(tempTextA != null){
-                foreach(var t in tempTextA){
+            if(texts != null){
+                foreach(var t in texts){
                     t.text = bifa ? (i+1).ToString() : mapData.levelList[i].levelName;
                 }
             }
@@ -155,17 +155,17 @@ public class LevelSelectMap : MonoBehaviour {
             newObject.GetComponentInChildren<Button>().onClick.AddListener(()=>GlobalManager.Instance.LoadLevel(mapData.levelList[closureI].levelName, closureI));
 
             if(i % 2 == 0) {
-                GameObject agentB= Instantiate(fillerPrefab);
-                agentB.transform.SetParent(GetComponent<ScrollRect>().content.gameObject.transform, false);
-                GameObject agentC= Instantiate(fillerPrefab);
-                agentC.transform.SetParent(GetComponent<ScrollRect>().content.gameObject.transform, false);
+                GameObject fillerA= Instantiate(fillerPrefab);
+                fillerA.transform.SetParent(GetComponent<ScrollRect>().content.gameObject.transform, false);
+                GameObject fillerB= Instantiate(fillerPrefab);
+                fillerB.transform.SetParent(GetComponent<ScrollRect>().content.gameObject.transform, false);
             }
         }
 
-        GameObject agentD= Instantiate(fillerPrefab);
-        agentD.transform.SetParent(GetComponent<ScrollRect>().content.gameObject.transform, false);
-        GameObject agentE= Instantiate(fillerPrefab);
-        agentE.transform.SetParent(GetComponent<ScrollRect>().content.gameObject.transform, false);
+        GameObject endFillerA= Instantiate(fillerPrefab);
+        endFillerA.transform.SetParent(GetComponent<ScrollRect>().content.gameObject.transform, false);
+        GameObject endFillerB= Instantiate(fillerPrefab);
+        endFillerB.transform.SetParent(GetComponent<ScrollRect>().content.gameObject.transform, false);
 
         currentMaxLevel = PlayerProfile.CurrentLevel;
 

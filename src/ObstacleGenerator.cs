@@ -41,15 +41,15 @@ public class ObstacleGenerator : MonoBehaviour {
 
     #region Functions
     private void FillPlatforms(bool safe = false) {
-        int a = 0;
+        int repeatCount = 0;
         bool lastRight = false;
         for (int i = 0; i < obstacleBuffer.Count; i++) {
             bool isRight = obstacleBuffer[i].config.fsm.CurrentState is PSSolid;
             isRight = isRight && obstacleBuffer[i].config.obstacleType != ObstacleType.Spiked;
             if (isRight == lastRight)
-                a++;
+                repeatCount++;
             else
-                a = 0;
+                repeatCount = 0;
             lastRight = isRight;
         }
 
@@ -64,13 +64,13 @@ public class ObstacleGenerator : MonoBehaviour {
             p.center = p.start + (p.end - p.start) / 2f;
             bool right = UnityEngine.Random.Range(0, 100) > 50;
             if (right == lastRight) {
-                a++;
-                if (a >= 2) {
+                repeatCount++;
+                if (repeatCount >= 2) {
                     right = !right;
-                    a = 0;
+                    repeatCount = 0;
                 }
             } else
-                a = 0;
+                repeatCount = 0;
 
             lastRight = right;
 
@@ -215,7 +215,7 @@ public class ObstacleGenerator : MonoBehaviour {
                 GameManager.Instance.difficultyLevels[difficultyIndex - 1].jumpsNeeded,
                 GameManager.Instance.difficultyLevels[difficultyIndex].jumpsNeeded,
                 GameManager.Instance.currentDifficulty);
-            bool should1 = GameManager.Instance.difficultyLevels[difficultyIndex].config.prefabs.Count < 2;
+            bool onlyOnePrefab = GameManager.Instance.difficultyLevels[difficultyIndex].config.prefabs.Count < 2;
             bool done = false;
             while (!done) {
                 done = true;
@@ -234,7 +234,7 @@ public class ObstacleGenerator : MonoBehaviour {
                             done = false;
                     }
                 }
-                if (should1) {
+                if (onlyOnePrefab) {
                     done = true; // if we only have one option pick it
                 }
             }

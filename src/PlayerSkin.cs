@@ -128,7 +128,7 @@ public class PlayerSkin : MonoBehaviour {
             adjusted[i * 3 + 2] = center;
         }
 
-        List<Vector3> normals = new List<Vector3>(adjusted);
+        List<Vector3> centers = new List<Vector3>(adjusted);
 
         // Vertices are set before indices, so the new indices always refer to vertices that exist.
         mesh.SetVertices(new List<Vector3>(vertSet));
@@ -141,7 +141,7 @@ public class PlayerSkin : MonoBehaviour {
         }
 
         // UV channel 3 carries the triangle centre for every vertex, for the shader to use.
-        mesh.SetUVs(3, normals);
+        mesh.SetUVs(3, centers);
 
         mf.sharedMesh = mesh;
     }

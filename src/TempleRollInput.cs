@@ -173,13 +173,13 @@ public class TempleRollInput: MonoBehaviour
             }
 
             float dist = Vector3.Distance(Input.GetTouch(0).position, Input.GetTouch(1).position);
-            float p = 1 - (Mathf.Clamp(dist, startDist / 2, startDist) - startDist / 2) / (startDist / 2);
-            p = pinchCurve.Evaluate(p);
-            cameraFollow.followDistance = cameraFollow.defaultZoom + p * (maxPinchZoom - cameraFollow.defaultZoom);
+            float pinch = 1 - (Mathf.Clamp(dist, startDist / 2, startDist) - startDist / 2) / (startDist / 2);
+            pinch = pinchCurve.Evaluate(pinch);
+            cameraFollow.followDistance = cameraFollow.defaultZoom + pinch * (maxPinchZoom - cameraFollow.defaultZoom);
             cameraFollow.followSpeed = pinchSpeed;
             dragging = false;
 
-            this.p.arrow.SetActive(false);
+            p.arrow.SetActive(false);
         }
         else
         {
@@ -194,10 +194,10 @@ public class TempleRollInput: MonoBehaviour
                 Canvas canvas = GetComponentInParent<Canvas>();
                 Vector3 pos;
                 RectTransformUtility.ScreenPointToWorldPointInRectangle(canvas.transform as RectTransform, Input.mousePosition, GlobalManager.Instance.UICamera, out pos);
-                Vector2 pos3, pos4;
-                RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, Input.mousePosition, GlobalManager.Instance.UICamera, out pos3);
-                RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, Input.mousePosition + new Vector3(threshold, 0), GlobalManager.Instance.UICamera, out pos4);
-                float scale = Mathf.Abs(pos4.x - pos3.x) / 50.0f;
+                Vector2 localPos, localThresholdPos;
+                RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, Input.mousePosition, GlobalManager.Instance.UICamera, out localPos);
+                RectTransformUtility.ScreenPointToLocalPointInRectangle(canvas.transform as RectTransform, Input.mousePosition + new Vector3(threshold, 0), GlobalManager.Instance.UICamera, out localThresholdPos);
+                float scale = Mathf.Abs(localThresholdPos.x - localPos.x) / 50.0f;
                 touchImage.transform.localScale = new Vector3(scale, scale, scale);
                 touchImage.transform.position = pos;
             }

@@ -25,7 +25,7 @@ namespace HoloHop
         /// <summary>
         /// Vertical speed. A bounce sets it to the jump value, and gravity lowers it every frame.
         /// </summary>
-        private float acc;
+        private float verticalSpeed;
 
         private Timer spawnTimer = new Timer(1.0f, false, Timer.WrapMode.STOP);
         private Timer deathTimer = new Timer(1.0f, false, Timer.WrapMode.STOP);
@@ -99,7 +99,7 @@ namespace HoloHop
             deathTimer.Stop();
 
             transform.localPosition = Vector3.zero;
-            acc = 0.0f;
+            verticalSpeed = 0.0f;
 
             float size = GameConfig.Instance.ballSize;
 
@@ -156,10 +156,10 @@ namespace HoloHop
             // Speed is updated before position. With a gravity of 20 and a scaled step of 0.016,
             // speed drops by 0.32 per frame.
             float deltaTime = Time.deltaTime * GameConfig.Instance.ballTimeScale;
-            acc -= GameConfig.Instance.ballGravity * deltaTime;
+            verticalSpeed -= GameConfig.Instance.ballGravity * deltaTime;
 
             Vector3 localPosition = transform.localPosition;
-            localPosition.y += acc * deltaTime;
+            localPosition.y += verticalSpeed * deltaTime;
             transform.localPosition = localPosition;
 
             // check if this pos is below the screen -> the player died
@@ -196,7 +196,7 @@ namespace HoloHop
             {
                 case ObstacleType.Normal:
                     // The jump replaces the falling speed instead of adding to it.
-                    acc = jump;
+                    verticalSpeed = jump;
                     GameManager.Instance.IncreaseScore(oc.obstacleType);
 
                     if (hitEffect)
@@ -212,7 +212,7 @@ namespace HoloHop
                     break;
 
                 case ObstacleType.Safe:
-                    acc = jump;
+                    verticalSpeed = jump;
 
                     // grant a reward only once per collider
                     if (lastObstacle != oc)
@@ -236,7 +236,7 @@ namespace HoloHop
                     // unsafe, it fails the ball (unless GodMode is on) and gives no bounce.
                     if (oc.isSafe)
                     {
-                        acc = jump;
+                        verticalSpeed = jump;
 
                         if (hitEffect)
                         {
